@@ -142,18 +142,11 @@ namespace WebServiceClient {
           char[] temp = new char[pos - first];
           Array.Copy(json, first, temp, 0, pos - first);
           value = new string(temp);
-          // Unicode, hex and octal escapes are expanded first; then the named control escapes;
-          // then any other backslash just keeps the next character, so \" becomes ".
+          // Unicode, hex and octal escapes and the named control escapes are expanded in one
+          // pass, so an escaped backslash is never read again as the start of another escape;
+          // any other backslash just keeps the next character, so \" becomes ".
           if (value.IndexOf('\\') >= 0) {
-            value = StringHelper.UnicodeUnescape(value);
-            value = StringHelper.HexUnescape(value);
-            value = StringHelper.OctalUnescape(value);
-            value = value.Replace("\\b", "\b");
-            value = value.Replace("\\f", "\f");
-            value = value.Replace("\\n", "\n");
-            value = value.Replace("\\r", "\r");
-            value = value.Replace("\\t", "\t");
-            value = Regex.Replace(value, @"\\(?<char>[^bfnrt])", "${char}");
+            value = Regex.Replace(value, @"\\(?:(?<oct>\\[0-7]{3})|(?<uni>u[0-9a-fA-F]{4})|(?<hex>x[0-9a-fA-F]{2})|(?<char>.))", Unescape, RegexOptions.Singleline);
           }
           return value;
         }
@@ -163,6 +156,19 @@ namespace WebServiceClient {
         pos++;
       }
       return "";
+    }
+    private static string Unescape(Match match) {
+      if (match.Groups["oct"].Success) return StringHelper.OctalUnescape(match.Value);
+      if (match.Groups["uni"].Success) return StringHelper.UnicodeUnescape(match.Value);
+      if (match.Groups["hex"].Success) return StringHelper.HexUnescape(match.Value);
+      switch (match.Groups["char"].Value) {
+        case "b": return "\b";
+        case "f": return "\f";
+        case "n": return "\n";
+        case "r": return "\r";
+        case "t": return "\t";
+        default: return match.Groups["char"].Value;
+      }
     }
     /// <summary>
     /// Reads a bare token up to a delimiter; true and false match in any case, numbers must fit

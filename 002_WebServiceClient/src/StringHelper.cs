@@ -25,7 +25,7 @@ namespace WebServiceClient {
 			return sb.ToString();
 		}
 		public static string UnicodeUnescape(string source) {
-			var regex = new Regex(@"((\\u[0-9a-fA-F]{4})|.)");
+			var regex = new Regex(@"((\\u[0-9a-fA-F]{4})|.)", RegexOptions.Singleline);
 			var sb = new StringBuilder();
 			for (var match = regex.Match(source); match.Success; match = match.NextMatch()) {
 				if (match.Groups[0].Value.Length > 1) {
@@ -43,7 +43,7 @@ namespace WebServiceClient {
 			return sb.ToString();
 		}
 		public static string HexUnescape(string source) {
-			var regex = new Regex(@"((\\x[0-9a-fA-F]{2})|.)");
+			var regex = new Regex(@"((\\x[0-9a-fA-F]{2})|.)", RegexOptions.Singleline);
 			var sb = new StringBuilder();
 			for (var match = regex.Match(source); match.Success; match = match.NextMatch()) {
 				if (match.Length > 1) {
@@ -62,7 +62,7 @@ namespace WebServiceClient {
 		public static string OctalUnescape(string source) {
 			// The pattern needs two backslashes before the three octal digits, and only those are
 			// stripped below.
-			var regex = new Regex(@"((\\\\[0-7]{3})|.)");
+			var regex = new Regex(@"((\\\\[0-7]{3})|.)", RegexOptions.Singleline);
 			var sb = new StringBuilder();
 			for (var match = regex.Match(source); match.Success; match = match.NextMatch()) {
 				if (match.Length > 1) {

@@ -744,6 +744,7 @@ namespace WebServiceClient.Collections
                 // shows the removed key.
                 foundNode.IsDeleted = true;
                 foundNode.Key = node.Key;
+                foundNode.Value = node.Value;
                 // Splices out the last visited node, which has at most one child; the side of
                 // parent is found by identity, and the surviving child is whichever of node's
                 // children is non-null.

@@ -140,13 +140,15 @@ namespace WebServiceClient.NicoVideo
 			// leading space, so an unset flag leaves no empty attribute.
 			string anon = this._anonymous ? " anonymity=\"1\"" : "";
 			string fork = this._isFork    ? " fork=\"1\"" : "";
+			string deleted = (this._deleted != 0) ? String.Format(" deleted=\"{0}\"", this._deleted) : "";
+			string premium = this._premium ? " premium=\"1\"" : "";
 			// The command goes through attribute encoding and the text through HTML encoding so
 			// quotes, ampersands and angle brackets stay valid XML. Thread and user ids are
 			// inserted as they are.
 			return String.Format(
-				"<chat{0} date=\"{1}\"{2} mail=\"{3}\" no=\"{4}\" thread=\"{5}\" user_id=\"{6}\" vpos=\"{7}\">{8}</chat>\n",
+				"<chat{0} date=\"{1}\"{9}{2} mail=\"{3}\" no=\"{4}\"{10} thread=\"{5}\" user_id=\"{6}\" vpos=\"{7}\">{8}</chat>\n",
 				 anon, TimeHelper.LocaltimeToUnixtime(this._date), fork, HttpUtility.HtmlAttributeEncode(this._command),
-				this._no, this._threadId, this._userId, (this._position / 10), HttpUtility.HtmlEncode(this._comment)
+				this._no, this._threadId, this._userId, (this._position / 10), HttpUtility.HtmlEncode(this._comment), deleted, premium
 			);
 		}
 

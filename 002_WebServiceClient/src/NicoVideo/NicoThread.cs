@@ -282,6 +282,10 @@ namespace WebServiceClient.NicoVideo
 			// Only the threads whose comment count equals the largest count take part. The result
 			// is DateTime.MinValue when no thread is present.
 			int maxComments = this.GetMaxComments();
+			if (maxComments == 0)
+			{
+				return date;
+			}
 
 			if (this._fork != null && this._fork.Comments.Count >= maxComments)
 			{
