@@ -3,7 +3,7 @@
 # under Mono and prints "N passed, N failed". Extra arguments go to xunit.console (e.g. -class X).
 set -u
 cd "$(dirname "$0")/.."
-dotnet build WebServiceClient.sln -nologo -v q || exit 1
+dotnet build WebServiceClient.slnx -nologo -v q || exit 1
 bash stubs/start-site.sh start 8888 || exit 1
 bash tests/ftp-server.sh start || exit 1
 trap 'bash stubs/start-site.sh stop; bash tests/ftp-server.sh stop' EXIT
