@@ -490,9 +490,9 @@ namespace Test
 			// Only one request runs at a time, with waits between tasks and between requests.
 			// Video-info tasks get a longer 3000 ms wait.
 			_nicoService.MaxExecution = 1;
-			_nicoService.SetTaskExecution(NicoRequestType.VideoXml, 1);
+			_nicoService.SetTaskExecution(NicoRequestType.VideoInfo, 1);
 			_nicoService.SetTaskWaitTimeAll(1000);
-			_nicoService.SetTaskWaitTime(NicoRequestType.VideoXml, 3000);
+			_nicoService.SetTaskWaitTime(NicoRequestType.VideoInfo, 3000);
 			_nicoService.SetRequestWaitTimeAll(250);
 			_nicoService.Interval = 100;
 			_nicoService.TaskException += new WebClientBase.AsyncWebExceptionDelegate(this._nico_TaskExecution);
@@ -1013,9 +1013,9 @@ namespace Test
 			if (progressBar.IsHandleCreated)
 			{
 				// This adds one step per five comments received on top of the video span. If more
-				// comments come back than were requested, the value can go past Maximum.
-				progressBar.Value =
-					_maxDownload + e.Contents.Thread.CommentCount / 5;
+				// comments come back than were requested, the value stops at Maximum.
+				progressBar.Value = Math.Min(
+					_maxDownload + e.Contents.Thread.CommentCount / 5, progressBar.Maximum);
 			}
 		}
 
@@ -1062,7 +1062,7 @@ namespace Test
 					// values are far enough apart that the difference does not overflow.
 					thread.SortComment((x, y) => x.Value.No - y.Value.No);
 					thread.SortButton((x, y) => x.Value.No - y.Value.No);
-					thread.SaveThreadXml(NicoThreadType.THREAD, path, new UTF8Encoding(false), first, last);
+					thread.SaveThreadXml(NicoThreadType.All, path, new UTF8Encoding(false), first, last);
 					// This remembers the earliest comment date in the saved thread. The
 					// add-comments button then fetches comments older than that date. If the
 					// request fails, the date is reset to MinValue, and line 1028 then disables

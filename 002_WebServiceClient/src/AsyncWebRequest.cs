@@ -227,7 +227,7 @@ namespace WebServiceClient {
 			RaiseExceptionIfDisposed();
 			lock (_syncTask) {
 				if (!_isDisposed) {
-					if (_childRequest != null) {
+					if (_childRequest != null && !_childRequest._isDisposed) {
 						_childRequest.Cancel();
 					}
 					_cancelled = true;

@@ -34,7 +34,7 @@ namespace WebServiceClient
 			Int64 t = dt.ToFileTimeUtc();
 			// FILETIME ticks are 100 ns, so dividing by 10,000,000 gives whole seconds; integer
 			// division drops any fraction.
-			Int64 ut = (localTime.ToFileTimeUtc() - t) / 10000000L;
+			Int64 ut = (localTime.ToFileTime() - t) / 10000000L;
 			// Milliseconds are added back from the DateTime, because the seconds value above has
 			// already lost them.
 			return (isMilliseconds == false ? ut : ut * 1000L + localTime.Millisecond);

@@ -310,7 +310,7 @@ namespace WebServiceClient.NicoVideo
 			}
 		}
 		public override int TypeId {
-			get { return (int)AsyncRequestType.AllVideoInfoRequest; }
+			get { return (int)NicoRequestType.AllVideoInfo; }
 		}
 		internal void SetParam(string videoId)
 		{
@@ -475,7 +475,7 @@ namespace WebServiceClient.NicoVideo
 				else {
 					_contents.Deleted = response.Contents.Deleted;
 					_contents.ErrorCode = response.Contents.ErrorCode;
-					_contents.Description = response.Contents.Description;
+					_contents.ErrorDescription = response.Contents.ErrorDescription;
 				}
 			}
 		}

@@ -496,7 +496,7 @@ namespace WebServiceClient.NicoVideo {
                             string strTotal = StringHelper.HexUnescape(collection[0].FirstChild.HTML);
                             // The pattern picks out a number written with thousands separators.
                             // For example, "1,234" parses to 1234.
-                            Match reMatch = new Regex(@"[0-9][0-9,]+[0-9]+").Match(strTotal);
+                            Match reMatch = new Regex(@"[0-9]([0-9,]*[0-9])?").Match(strTotal);
                             _total = int.Parse(reMatch.Groups[0].Value, System.Globalization.NumberStyles.AllowThousands);
                         }
                         break;
@@ -504,7 +504,7 @@ namespace WebServiceClient.NicoVideo {
                         collection = document.Nodes.FindByAttributeNameValue("class", "search_total");
                         if (collection.Count > 0) {
                             string strTotal = StringHelper.HexUnescape(collection[0].FirstChild.HTML);
-                            Match reMatch = new Regex(@"[0-9][0-9,]+[0-9]+").Match(strTotal);
+                            Match reMatch = new Regex(@"[0-9]([0-9,]*[0-9])?").Match(strTotal);
                             _total = int.Parse(reMatch.Groups[0].Value, System.Globalization.NumberStyles.AllowThousands);
                         }
                         break;

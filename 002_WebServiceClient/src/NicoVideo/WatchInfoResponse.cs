@@ -5,7 +5,6 @@ using System.Net;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 
-using WebServiceClient.IO;
 
 namespace WebServiceClient.NicoVideo
 {

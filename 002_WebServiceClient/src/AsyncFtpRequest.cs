@@ -1,0 +1,98 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Net;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+
+namespace WebServiceClient {
+	/// <summary>
+	/// FTP の要求を送信する非同期処理の基本クラスです。要求はセッションの資格情報、プロキシ、
+	/// パッシブ モードの設定を使用します。
+	/// </summary>
+	[DebuggerDisplay("TaskId = {TaskId}, IsCompleted = {IsCompleted}, Cancelled = {Cancelled}"), TypeConverter(typeof(ExpandableObjectConverter)), ClassInterface(ClassInterfaceType.None), ComVisible(true), ComDefaultInterface(typeof(IAsyncWebRequest))]
+	public abstract class AsyncFtpRequest : AsyncWebRequest {
+		internal AsyncFtpRequest(AsyncWebInfo initializer)
+			: base(initializer) {
+		}
+		
+		internal AsyncFtpRequest(AsyncWebRequest parent)
+			: base(parent) {
+		}
+		
+		/// <summary>
+		/// 指定したメソッド (WebRequestMethods.Ftp) の要求を作成します。
+		/// </summary>
+		protected virtual FtpWebRequest FtpCreateRequest(string url, string method, bool useBinary) {
+			FtpWebRequest request = (FtpWebRequest)WebRequest.Create(url);
+			FtpSessionInfo session = _sessionInfo.Ftp;
+			request.Method = method;
+			request.UseBinary = useBinary;
+			request.UsePassive = session.UsePassive;
+			if (session.Proxy != null) {
+				request.Proxy = session.Proxy.InternalObject;
+			}
+			if (session.Credentials != null) {
+				request.Credentials = session.Credentials.InternalObject;
+			}
+			return request;
+		}
+		
+		/// <summary>
+		/// 要求の待ち時間だけ待機してから要求を作成し、_request に保持します。
+		/// 待機中にキャンセルされた場合は AbortRequestException をスローします。
+		/// </summary>
+		protected FtpWebRequest FtpOpenRequest(string url, string method, bool useBinary) {
+			RaiseExceptionIfCancelled();
+			if (_waitTime > 0 && WaitOne(_waitTime, false)) {
+				throw new AbortRequestException();
+			}
+			RaiseExceptionIfCancelled();
+			if (_response != null) {
+				_response.Close();
+				_response = null;
+			}
+			FtpWebRequest request = FtpCreateRequest(url, method, useBinary);
+			_request = request;
+			return request;
+		}
+		
+		/// <summary>
+		/// _request の応答を取得します。キャンセルによる失敗は AbortRequestException になります。
+		/// </summary>
+		protected void FtpGetResponse() {
+			try {
+				_response = _request.GetResponse();
+			} catch (WebException ex) {
+				if (_cancelled) {
+					throw new AbortRequestException(ex);
+				}
+				throw;
+			}
+			bool cancel = false;
+			OnAsyncResponse(this, _response, null, ref cancel);
+			if (cancel) {
+				_cancelled = true;
+				throw new AbortRequestException();
+			}
+		}
+		
+		/// <summary>
+		/// イベントのハンドラーを直接、または Invoker のスレッドが異なる場合は Invoker を通して呼び出します。
+		/// </summary>
+		protected static void EventInvoke(ISynchronizeInvoke invoker, Delegate callback, AsyncFtpRequest sender, EventArgs args) {
+			if (callback != null) {
+				if (invoker != null && invoker.InvokeRequired) {
+					invoker.Invoke(callback, new object[] { sender, args });
+				} else {
+					try {
+						callback.DynamicInvoke(sender, args);
+					} catch (TargetInvocationException ex) {
+						ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
+					}
+				}
+			}
+		}
+	}
+}
