@@ -6,8 +6,19 @@
 # BROWSER_COOKIE_DIR=<cookie folder> (see make-cookies.sh) before running under Mono.
 set -eu
 here="$(cd "$(dirname "$0")" && pwd)"
-cc -shared -fPIC -O2 -Wall -o "$here/libbrowsercookie.so" "$here/browsercookie.c"
+# install SOURCE DIR: replaces DIR/libbrowsercookie.so by a rename, never in place, so a process
+# that has the old one loaded keeps running.
+install() {
+	if ! cmp -s "$1" "$2/libbrowsercookie.so"; then
+		cp "$1" "$2/.libbrowsercookie.so.$$"
+		mv -f "$2/.libbrowsercookie.so.$$" "$2/libbrowsercookie.so"
+	fi
+}
+tmp="$(mktemp "${TMPDIR:-/tmp}/libbrowsercookie.XXXXXX")"
+trap 'rm -f "$tmp"' EXIT
+cc -shared -fPIC -O2 -Wall -o "$tmp" "$here/browsercookie.c"
+install "$tmp" "$here"
 for dir in "$@"; do
-	cp "$here/libbrowsercookie.so" "$dir/"
+	install "$tmp" "$dir"
 done
 echo "$here/libbrowsercookie.so"

@@ -188,21 +188,26 @@ namespace WebServiceClient.Tests
 		[Fact]
 		public void Waits_TaskWaitSpacesTasksOfATypeAndRequestWaitDelaysEachRequest()
 		{
-			_client.SetTaskWaitTime((int)WebRequestType.DownloadText, 600);
-			_client.SetRequestWaitTimeAll(300);
-			Stopwatch watch = Stopwatch.StartNew();
 			long[] times = new long[3];
 			var done = new TaskCompletionSource<bool>();
-			int count = 0;
-			Action<object> finished = tag => { times[(int)tag] = watch.ElapsedMilliseconds; if (Interlocked.Increment(ref count) == 3) done.TrySetResult(true); };
+			int count = -1;
+			Stopwatch watch = new Stopwatch();
+			Action<object> finished = tag => { if (tag != null) times[(int)tag] = watch.ElapsedMilliseconds; if (Interlocked.Increment(ref count) == 3) done.TrySetResult(true); };
 			_client.DownloadTextCompleted += (s, e) => finished(s.Tag);
 			_client.DownloadStreamCompleted += (s, e) => finished(s.Tag);
+			// A first request warms up the HTTP stack, whose one-time start would blur the times.
+			_client.DownloadStreamAsync(_server.Url + "/text", "", "", new MemoryStream(), 0, -1, null);
+			SpinWait.SpinUntil(() => count == 0, 15000);
+			_client.SetTaskWaitTime((int)WebRequestType.DownloadText, 600);
+			_client.SetRequestWaitTimeAll(300);
+			watch.Start();
 			_client.DownloadTextAsync(_server.Url + "/text", "", "", 0);
 			_client.DownloadTextAsync(_server.Url + "/text", "", "", 1);
 			_client.DownloadStreamAsync(_server.Url + "/data", "", "", new MemoryStream(), 0, -1, 2);
 			Wait(done);
 			Assert.True(times[0] >= 280, "request wait before the first request");
-			Assert.True(times[1] - times[0] >= 550, "task wait between text tasks");
+			// The second text task starts 600 ms after the first started, then waits 300 ms itself.
+			Assert.True(times[1] >= 880, "task wait between text tasks");
 			Assert.True(times[2] < times[1], "another type is not held back");
 		}
 

@@ -17,7 +17,7 @@ namespace WebServiceClient.Tests
 	{
 		private const int Timeout = 30000;
 
-		private static readonly Lazy<string> CookieFolders = new Lazy<string>(PrepareBrowser);
+		internal static readonly Lazy<string> CookieFolders = new Lazy<string>(PrepareBrowser);
 
 		/// <summary>
 		/// Builds the browser's stand-in next to WebServiceClient.dll and makes its cookie folders
@@ -42,8 +42,10 @@ namespace WebServiceClient.Tests
 		{
 			ProcessStartInfo info = new ProcessStartInfo("bash", "\"" + script + "\" \"" + argument + "\"");
 			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
 			using (Process process = Process.Start(info))
 			{
+				process.StandardOutput.ReadToEnd();
 				Assert.True(process.WaitForExit(60000), script);
 				Assert.Equal(0, process.ExitCode);
 			}

@@ -236,6 +236,21 @@ namespace WebServiceClient.Tests
 		}
 
 		[Fact]
+		public void LoginStateFromTheBrowser()
+		{
+			// The browser's stand-in holds an expired session cookie: the form says so.
+			Environment.SetEnvironmentVariable("BROWSER_COOKIE_DIR", Path.Combine(LoginTests.CookieFolders.Value, "expired"));
+			_f.Ui(() => _f.Field<GroupBox>("groupDownload").Enabled = false);
+			_f.Click("btnGetLoginState");
+			Assert.Contains("ログインしていません", _f.AnswerMessageBox(DialogResult.OK));
+			Assert.False(_f.Ui(() => _f.Field<GroupBox>("groupDownload").Enabled));
+			// A live one: the download group is enabled.
+			Environment.SetEnvironmentVariable("BROWSER_COOKIE_DIR", Path.Combine(LoginTests.CookieFolders.Value, "live"));
+			_f.Click("btnGetLoginState");
+			Assert.True(_f.WaitFor(() => _f.Field<GroupBox>("groupDownload").Enabled), "login state did not enable the download group");
+		}
+
+		[Fact]
 		public void DownloadWritesVideoAndCommentsThenMergesAndAddsOlder()
 		{
 			string folder = Prepare("sm9", false, 100);

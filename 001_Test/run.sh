@@ -1,0 +1,18 @@
+#!/bin/bash
+# Starts Test.exe under Mono against the stand-ins in stubs/: the site (through http_proxy) and the
+# browser's cookie store (BROWSER_COOKIE_DIR, default: a folder holding a live session cookie).
+# Uses Xvfb when there is no display.
+set -e
+cd "$(dirname "$0")/.."
+dotnet build WebServiceClient.slnx -nologo -v q
+bash stubs/start-site.sh start 8888
+bash stubs/browser/build.sh 001_Test/bin/Debug/net48 >/dev/null
+if [ -z "${BROWSER_COOKIE_DIR:-}" ]; then
+	bash stubs/browser/make-cookies.sh /tmp/browser-cookies >/dev/null
+	export BROWSER_COOKIE_DIR=/tmp/browser-cookies/live
+fi
+export http_proxy=http://127.0.0.1:8888 MONO_IOMAP=all
+if [ -n "${DISPLAY:-}" ]; then
+	exec mono 001_Test/bin/Debug/net48/Test.exe
+fi
+exec xvfb-run -a mono 001_Test/bin/Debug/net48/Test.exe
