@@ -41,8 +41,9 @@ namespace WebServiceClient
 		private readonly List<AsyncWebRequest> _running = new List<AsyncWebRequest>();
 		private readonly Dictionary<int, int> _typeExecution = new Dictionary<int, int>();
 		private readonly Dictionary<int, int> _typeWaitTime = new Dictionary<int, int>();
-		// 種別ごとの最後のタスク開始時刻 (Stopwatch のミリ秒)
+		// 種別ごとの最後のタスク開始時刻と、実行中の要求の開始時刻 (Stopwatch のミリ秒)
 		private readonly Dictionary<int, long> _typeLastStart = new Dictionary<int, long>();
+		private readonly Dictionary<AsyncWebRequest, long> _startAt = new Dictionary<AsyncWebRequest, long>();
 		private readonly Stopwatch _clock = Stopwatch.StartNew();
 		protected SessionInfo _sessionInfo;
 		protected ISynchronizeInvoke _invoker;
@@ -315,6 +316,7 @@ namespace WebServiceClient
 					{
 						this._waiting.Remove(request);
 						this._running.Add(request);
+						this._startAt[request] = ReserveStart(request.TypeId);
 						starts.Add(request);
 					}
 				}
@@ -345,7 +347,27 @@ namespace WebServiceClient
 		}
 
 		/// <summary>
-		/// 要求のスレッドで、同じ種別の前のタスクの開始からタスクの待ち時間が過ぎるまで待機します。
+		/// キューの順に、同じ種別の前のタスクの開始からタスクの待ち時間が過ぎた時刻を開始時刻として予約します。
+		/// </summary>
+		private long ReserveStart(int typeId)
+		{
+			int waitTime;
+			if (!this._typeWaitTime.TryGetValue(typeId, out waitTime))
+			{
+				waitTime = this._taskWaitTime;
+			}
+			long start = this._clock.ElapsedMilliseconds;
+			long last;
+			if (waitTime > 0 && this._typeLastStart.TryGetValue(typeId, out last) && last + waitTime > start)
+			{
+				start = last + waitTime;
+			}
+			this._typeLastStart[typeId] = start;
+			return start;
+		}
+
+		/// <summary>
+		/// 要求のスレッドで、予約した開始時刻まで待機します。待機中にキャンセルされた場合は中止します。
 		/// </summary>
 		private void AsyncBeginHandler(AsyncWebRequest request)
 		{
@@ -353,23 +375,14 @@ namespace WebServiceClient
 			{
 				throw new AbortRequestException();
 			}
-			long wait;
+			long wait = 0L;
 			lock (this._syncQueue)
 			{
-				int waitTime;
-				if (!this._typeWaitTime.TryGetValue(request.TypeId, out waitTime))
+				long start;
+				if (this._startAt.TryGetValue(request, out start))
 				{
-					waitTime = this._taskWaitTime;
+					wait = start - this._clock.ElapsedMilliseconds;
 				}
-				long now = this._clock.ElapsedMilliseconds;
-				long start = now;
-				long last;
-				if (waitTime > 0 && this._typeLastStart.TryGetValue(request.TypeId, out last) && last + waitTime > now)
-				{
-					start = last + waitTime;
-				}
-				this._typeLastStart[request.TypeId] = start;
-				wait = start - now;
 			}
 			if (wait > 0L && request.WaitOne((int)wait, false))
 			{
@@ -391,6 +404,7 @@ namespace WebServiceClient
 			lock (this._syncQueue)
 			{
 				removed = this._running.Remove(request);
+				this._startAt.Remove(request);
 			}
 			if (removed)
 			{

@@ -8,8 +8,7 @@
 #        community video, optional_thread_id / ng_up when the video has them, time, done
 #   GET  http://smile-com00.nicovideo.jp/smile?v=<id>[low]  (m= for mp4, s= for swf) the video
 #        file, generated from the video's "type" and "size" with a real FLV/ftyp/FWS header;
-#        logged in only; Content-Length, Range "bytes=N-" answered 206. A video's optional "rate"
-#        (bytes/s) is set on the response as `rate` for a server that writes bodies slowly.
+#        logged in only; Content-Length, Range "bytes=N-" answered 206.
 #   GET  http://<locale>.nicovideo.jp/api/getthreadkey?thread=T      "threadkey=..&force_184=1"
 #   GET  http://<locale>.nicovideo.jp/api/getwaybackkey?thread=T     "waybackkey=.."
 #   GET  http://<locale>.nicovideo.jp/api/getpostkey?thread=T&block_no=B  "postkey=.."
@@ -141,10 +140,7 @@ def smile(req):
             v = site.find_video(req.query[key][:-3] if req.query[key].endswith("low") else req.query[key])
     if v is None:
         return Response(404, "Not Found", "text/plain; charset=utf-8")
-    res = file_response(req, _file_data(v), CONTENT_TYPES.get(v.get("type", "flv"), "video/flv"))
-    if v.get("rate"):
-        res.rate = int(v["rate"])
-    return res
+    return file_response(req, _file_data(v), CONTENT_TYPES.get(v.get("type", "flv"), "video/flv"))
 
 
 @route(LOCALE_HOST, "GET", r"/api/getthreadkey$")

@@ -205,10 +205,11 @@ namespace WebServiceClient.Tests
 			_client.DownloadTextAsync(_server.Url + "/text", "", "", 1);
 			_client.DownloadStreamAsync(_server.Url + "/data", "", "", new MemoryStream(), 0, -1, 2);
 			Wait(done);
-			Assert.True(times[0] >= 280, "request wait before the first request");
+			string message = string.Join(", ", times);
+			Assert.True(times[0] >= 280, "request wait before the first request: " + message);
 			// The second text task starts 600 ms after the first started, then waits 300 ms itself.
-			Assert.True(times[1] >= 880, "task wait between text tasks");
-			Assert.True(times[2] < times[1], "another type is not held back");
+			Assert.True(times[1] >= 880, "task wait between text tasks: " + message);
+			Assert.True(times[2] < times[1], "another type is not held back: " + message);
 		}
 
 		[Fact]

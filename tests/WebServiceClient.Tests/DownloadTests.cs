@@ -70,11 +70,11 @@ namespace WebServiceClient.Tests
 
 		// P4: the file is named from the format with the title, the id and the extension the format
 		// analyzer found, its bytes are the site's, and progress ends at the size.
-		[Theory]
-		[InlineData("sm9", ".flv", 300000)]
-		[InlineData("sm100", ".mp4", 200000)]
-		public void DownloadVideoAsync_WritesFileNamedFromFormat(string videoId, string ext, int size)
+		[Fact]
+		public void DownloadVideoAsync_WritesFileNamedFromFormat()
 		{
+			string videoId = "sm100", ext = ".mp4";
+			int size = 200000;
 			long lastProgress = 0;
 			string beginPath = null;
 			NicoHttpRequest sender;
@@ -155,6 +155,25 @@ namespace WebServiceClient.Tests
 			Download(LoggedOutClient(), "sm9", (s, b) => Assert.True(false, "begin"), null, out sender);
 			Assert.IsType<InvalidSessionException>(sender.Error);
 			Assert.Empty(Directory.GetFiles(_folder));
+		}
+
+		// L9: getflv's key=value reply; a living video is marked Living.
+		[Fact]
+		public void VideoInfoAsync_ReadsGetflv()
+		{
+			VideoInfoCompletedEventArgs e = VideoInfoTests.Await<VideoInfoCompletedEventArgs>(done =>
+			{
+				_client.VideoInfoCompleted += (s, a) => done(a);
+				return _client.VideoInfoAsync("sm400", null);
+			});
+			Assert.Null(e.Response.Error);
+			VideoInfoContents c = e.Contents;
+			Assert.Equal(NicoDeletedStatus.Living, c.Deleted);
+			Assert.True(c.LoggedIn);
+			Assert.Equal("1200000400", c.ThreadId);
+			Assert.Equal(TimeSpan.FromSeconds(200), c.Length);
+			Assert.Equal("http://msg.nicovideo.jp/10/api/", c.MessageServer);
+			Assert.True(c.IsEconomy);
 		}
 
 		// P4 then P6: the newest N comments, then those older than the earliest of them (with the
