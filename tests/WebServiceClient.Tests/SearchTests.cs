@@ -8,7 +8,8 @@ namespace WebServiceClient.Tests
 {
 	/// <summary>
 	/// Posting comments, related videos, video search and tag search through NicoServiceClient
-	/// against the site's stand-in (http_proxy; data.json pages searches by 4).
+	/// against the site's stand-in (http_proxy; data.json pages searches by 4). Comments go to
+	/// sm1002, which no other test reads.
 	/// </summary>
 	public class SearchTests
 	{
@@ -43,14 +44,14 @@ namespace WebServiceClient.Tests
 		{
 			NicoServiceClient client = await LoggedInClient();
 			string text = "投稿テスト " + Guid.NewGuid().ToString("N");
-			Tuple<Exception, PostCommentCompletedEventArgs> post = await Post(client, "sm100", text, false);
+			Tuple<Exception, PostCommentCompletedEventArgs> post = await Post(client, "sm1002", text, false);
 			Assert.Null(post.Item1);
 			Assert.Equal(0, post.Item2.Contents.Status);
 			Assert.NotEqual("", post.Item2.Contents.PostKey);
 
 			TaskCompletionSource<GetCommentCompletedEventArgs> completed = new TaskCompletionSource<GetCommentCompletedEventArgs>();
 			client.GetCommentCompleted += (sender, e) => completed.TrySetResult(e);
-			client.GetCommentAsync("sm100", DateTime.MinValue, -100, null);
+			client.GetCommentAsync("sm1002", DateTime.MinValue, -100, null);
 			NicoCommentEntries comments = (await WaitFor(completed)).Contents.Thread.CommentThread.Comments;
 			NicoCommentEntry posted = comments.LastComment;
 			Assert.Equal(text, posted.Comment);
@@ -61,7 +62,7 @@ namespace WebServiceClient.Tests
 
 		[Theory]
 		[InlineData("so300", true, true, typeof(AnonymousPostException))]
-		[InlineData("sm100", false, false, typeof(InvalidSessionException))]
+		[InlineData("sm1002", false, false, typeof(InvalidSessionException))]
 		public async Task PostFailsAnonymouslyOnCommunityVideoOrWithoutLogin(string videoId, bool anonymous, bool login, Type cause)
 		{
 			NicoServiceClient client = login ? await LoggedInClient() : new NicoServiceClient();
