@@ -146,6 +146,7 @@ class Response:
         self.body = body.encode("utf-8") if isinstance(body, str) else bytes(body)
         self.content_type = content_type
         self.headers = list(headers or [])
+        self.pace = 0.0     # seconds between 16 KB pieces of the body, like a slow line (0: at once)
 
 
 _RANGE_RE = re.compile(r"bytes=(\d+)-(\d*)$")

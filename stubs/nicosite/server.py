@@ -14,6 +14,7 @@ import secrets
 import socketserver
 import ssl
 import sys
+import time
 import traceback
 import urllib.parse
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
@@ -176,7 +177,11 @@ class Handler(BaseHTTPRequestHandler):
             self.send_header("x-niconico-id", str(req.user.get("id")))
         self.end_headers()
         if req.method != "HEAD" and res.status not in (204, 304):
-            self.wfile.write(res.body)
+            step = 16384 if res.pace else max(len(res.body), 1)
+            for i in range(0, len(res.body), step):
+                if i:
+                    time.sleep(res.pace)
+                self.wfile.write(res.body[i:i + step])
         self.wfile.flush()
 
     def send_plain(self, status, text):

@@ -140,7 +140,9 @@ def smile(req):
             v = site.find_video(req.query[key][:-3] if req.query[key].endswith("low") else req.query[key])
     if v is None:
         return Response(404, "Not Found", "text/plain; charset=utf-8")
-    return file_response(req, _file_data(v), CONTENT_TYPES.get(v.get("type", "flv"), "video/flv"))
+    res = file_response(req, _file_data(v), CONTENT_TYPES.get(v.get("type", "flv"), "video/flv"))
+    res.pace = 0.05   # about 20 pieces a second, so a download shows its progress and can be cancelled
+    return res
 
 
 @route(LOCALE_HOST, "GET", r"/api/getthreadkey$")

@@ -287,10 +287,12 @@ namespace WebServiceClient.Tests
 			_f.Click("btnDownload");
 			Assert.Contains("上書きしますか", _f.AnswerMessageBox(DialogResult.Cancel));
 			Assert.True(_f.WaitFor(() => Idle() && _f.Field<ProgressBar>("progressBar").Value == 0), "cancelled download did not return to idle");
-			// キャンセル while the request waits its turn.
+			// キャンセル in the middle of the download.
 			_f.Click("btnDownload");
+			Assert.Contains("上書きしますか", _f.AnswerMessageBox(DialogResult.OK));
+			Assert.True(_f.WaitFor(() => _f.Field<ProgressBar>("progressBar").Value > 0), "the bar did not move");
 			_f.Click("btnCancel");
-			Assert.True(_f.WaitFor(Idle), "cancel did not return to idle");
+			Assert.True(_f.WaitFor(() => Idle() && _f.Field<ProgressBar>("progressBar").Value == 0), "cancel did not return to idle");
 		}
 
 		[Fact]
