@@ -26,19 +26,8 @@ namespace WebServiceClient
 		/// <summary>
 		/// <see cref="AbortRequestException"/> クラスの新しいインスタンスを初期化します。
 		/// </summary>
-		/// <param name="message">例外の原因を説明するエラー メッセージ。</param>
-		public AbortRequestException(string message) : base(message) { }
-		/// <summary>
-		/// <see cref="AbortRequestException"/> クラスの新しいインスタンスを初期化します。
-		/// </summary>
 		/// <param name="innerException">現在の例外を発生させた例外。</param>
 		public AbortRequestException(Exception innerException) : base(DefaultMessage, innerException) { }
-		/// <summary>
-		/// <see cref="AbortRequestException"/> クラスの新しいインスタンスを初期化します。
-		/// </summary>
-		/// <param name="message">例外の原因を説明するエラー メッセージ。</param>
-		/// <param name="innerException">現在の例外を発生させた例外。</param>
-		public AbortRequestException(string message, Exception innerException) : base(message, innerException) { }
 		/// <summary>
 		/// シリアル化したデータを使用して、<see cref="AbortRequestException"/> クラスの新しいインスタンスを初期化します。
 		/// </summary>

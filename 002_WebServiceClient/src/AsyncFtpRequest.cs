@@ -17,10 +17,6 @@ namespace WebServiceClient {
 			: base(initializer) {
 		}
 		
-		internal AsyncFtpRequest(AsyncWebRequest parent)
-			: base(parent) {
-		}
-		
 		/// <summary>
 		/// 指定したメソッド (WebRequestMethods.Ftp) の要求を作成します。
 		/// </summary>
@@ -62,6 +58,8 @@ namespace WebServiceClient {
 		/// _request の応答を取得します。キャンセルによる失敗は AbortRequestException になります。
 		/// </summary>
 		protected void FtpGetResponse() {
+			// A cancel that came before _request was stored could not abort it.
+			RaiseExceptionIfCancelled();
 			try {
 				_response = _request.GetResponse();
 			} catch (WebException ex) {
@@ -75,6 +73,30 @@ namespace WebServiceClient {
 			if (cancel) {
 				_cancelled = true;
 				throw new AbortRequestException();
+			}
+		}
+		
+		/// <summary>
+		/// The remote file's size, or 0 when the server cannot give it (for example, no such file).
+		/// </summary>
+		protected long GetRemoteFileSize(string remotePath) {
+			// SIZE is asked in binary mode, since some servers refuse it in ASCII mode.
+			FtpOpenRequest(remotePath, WebRequestMethods.Ftp.GetFileSize, true);
+			try {
+				FtpGetResponse();
+				return (_response.ContentLength > 0L) ? _response.ContentLength : 0L;
+			} catch (WebException ex) {
+				FtpWebResponse response = ex.Response as FtpWebResponse;
+				if (response != null && response.StatusCode == FtpStatusCode.ActionNotTakenFileUnavailable) {
+					response.Close();
+					return 0L;
+				}
+				throw;
+			} finally {
+				if (_response != null) {
+					_response.Close();
+					_response = null;
+				}
 			}
 		}
 		

@@ -100,10 +100,15 @@ namespace WebServiceClient {
 				_response.Close();
 				_response = null;
 			}
+			// A cancel that came before _request was stored could not abort it.
+			RaiseExceptionIfCancelled();
 			try {
 				_response = _request.GetResponse();
 			} catch (WebException ex) {
 				if (_cancelled) {
+					if (ex.Response != null) {
+						ex.Response.Close();
+					}
 					throw new AbortRequestException(ex);
 				}
 				if (ex.Response == null) {

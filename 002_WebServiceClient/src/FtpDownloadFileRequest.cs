@@ -25,10 +25,6 @@ namespace WebServiceClient
 		{
 		}
 
-		public FtpDownloadFileRequest(AsyncWebRequest parent) : base(parent)
-		{
-		}
-
 		public override void Dispose()
 		{
 			if (_isDisposed)
@@ -122,50 +118,10 @@ namespace WebServiceClient
 			base.BeginGetResponse();
 		}
 
-		internal FtpDownloadFileResponse EndGetResponse()
-		{
-			if (_cancelled)
-			{
-				throw new InvalidOperationException();
-			}
-			return new FtpDownloadFileResponse(this, _response, _contents);
-		}
-
-		/// <summary>
-		/// The remote file's size, or 0 when the server cannot give it (for example, no such file).
-		/// </summary>
-		protected long GetRemoteFileSize()
-		{
-			// SIZE is asked in binary mode, since some servers refuse it in ASCII mode.
-			FtpOpenRequest(_contents.RemotePath, WebRequestMethods.Ftp.GetFileSize, true);
-			try
-			{
-				FtpGetResponse();
-				return (_response.ContentLength > 0L) ? _response.ContentLength : 0L;
-			}
-			catch (WebException ex)
-			{
-				FtpWebResponse response = ex.Response as FtpWebResponse;
-				if (response != null && response.StatusCode == FtpStatusCode.ActionNotTakenFileUnavailable)
-				{
-					return 0L;
-				}
-				throw;
-			}
-			finally
-			{
-				if (_response != null)
-				{
-					_response.Close();
-					_response = null;
-				}
-			}
-		}
-
 		protected override void RequestWorker()
 		{
 			RaiseExceptionIfCancelled();
-			_contents.Size = GetRemoteFileSize();
+			_contents.Size = GetRemoteFileSize(_contents.RemotePath);
 			OnAsyncNextRequest(this);
 			FtpWebRequest request = FtpOpenRequest(_contents.RemotePath, WebRequestMethods.Ftp.DownloadFile, _contents.UseBinary);
 			request.ContentOffset = _contents.Resume;

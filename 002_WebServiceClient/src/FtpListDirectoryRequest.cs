@@ -24,10 +24,6 @@ namespace WebServiceClient
 		{
 		}
 
-		public FtpListDirectoryRequest(AsyncWebRequest parent) : base(parent)
-		{
-		}
-
 		public override void Dispose()
 		{
 			if (_isDisposed)
@@ -89,15 +85,6 @@ namespace WebServiceClient
 				throw new InvalidOperationException();
 			}
 			base.BeginGetResponse();
-		}
-
-		internal FtpListDirectoryResponse EndGetResponse()
-		{
-			if (_cancelled)
-			{
-				throw new InvalidOperationException();
-			}
-			return new FtpListDirectoryResponse(this, _response, _contents);
 		}
 
 		protected override void RequestWorker()

@@ -26,10 +26,6 @@ namespace WebServiceClient
 		{
 		}
 
-		public FtpUploadFileRequest(AsyncWebRequest parent) : base(parent)
-		{
-		}
-
 		public override void Dispose()
 		{
 			if (_isDisposed)
@@ -123,52 +119,12 @@ namespace WebServiceClient
 			base.BeginGetResponse();
 		}
 
-		internal FtpUploadFileResponse EndGetResponse()
-		{
-			if (_cancelled)
-			{
-				throw new InvalidOperationException();
-			}
-			return new FtpUploadFileResponse(this, _response, _contents);
-		}
-
-		/// <summary>
-		/// The remote file's size, or 0 when the server cannot give it (for example, no such file).
-		/// </summary>
-		protected long GetRemoteFileSize()
-		{
-			// SIZE is asked in binary mode, since some servers refuse it in ASCII mode.
-			FtpOpenRequest(_contents.RemotePath, WebRequestMethods.Ftp.GetFileSize, true);
-			try
-			{
-				FtpGetResponse();
-				return (_response.ContentLength > 0L) ? _response.ContentLength : 0L;
-			}
-			catch (WebException ex)
-			{
-				FtpWebResponse response = ex.Response as FtpWebResponse;
-				if (response != null && response.StatusCode == FtpStatusCode.ActionNotTakenFileUnavailable)
-				{
-					return 0L;
-				}
-				throw;
-			}
-			finally
-			{
-				if (_response != null)
-				{
-					_response.Close();
-					_response = null;
-				}
-			}
-		}
-
 		protected override void RequestWorker()
 		{
 			RaiseExceptionIfCancelled();
 			if (!_contents.IsCreateNew)
 			{
-				_contents.Resume = GetRemoteFileSize();
+				_contents.Resume = GetRemoteFileSize(_contents.RemotePath);
 				OnAsyncNextRequest(this);
 			}
 			using (FileStream readStream = new FileStream(_contents.LocalPath, FileMode.Open, FileAccess.Read, FileShare.Read))

@@ -26,10 +26,6 @@ namespace WebServiceClient
 		{
 		}
 
-		public HttpDownloadFileRequest(AsyncWebRequest parent) : base(parent)
-		{
-		}
-
 		public override void Dispose()
 		{
 			if (_isDisposed)
@@ -121,15 +117,6 @@ namespace WebServiceClient
 				throw new InvalidOperationException();
 			}
 			base.BeginGetResponse();
-		}
-
-		internal HttpDownloadFileResponse EndGetResponse()
-		{
-			if (_cancelled)
-			{
-				throw new InvalidOperationException();
-			}
-			return new HttpDownloadFileResponse(this, _response, _contents);
 		}
 
 		protected override void RequestWorker()

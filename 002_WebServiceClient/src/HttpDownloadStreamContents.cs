@@ -86,14 +86,6 @@ namespace WebServiceClient
 			}
 		}
 
-		public long Milliseconds
-		{
-			get
-			{
-				return this._milliseconds;
-			}
-		}
-
 		protected string _url;
 
 		protected string _referer;
@@ -109,8 +101,6 @@ namespace WebServiceClient
 		protected long _size;
 
 		protected long _download;
-
-		protected long _milliseconds;
 	}
 
 	/// <summary>

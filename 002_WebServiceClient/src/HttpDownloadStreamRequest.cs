@@ -90,15 +90,6 @@ namespace WebServiceClient
 			base.BeginGetResponse();
 		}
 
-		internal HttpDownloadStreamResponse EndGetResponse()
-		{
-			if (_cancelled)
-			{
-				throw new InvalidOperationException();
-			}
-			return new HttpDownloadStreamResponse(this, _response, _contents);
-		}
-
 		protected override void RequestWorker()
 		{
 			RaiseExceptionIfCancelled();
@@ -142,7 +133,6 @@ namespace WebServiceClient
 			if (request == this)
 			{
 				_contents.Download = download;
-				_contents.Milliseconds = milliseconds;
 			}
 			base.OnAsyncProgress(request, download, milliseconds);
 		}
@@ -216,18 +206,6 @@ namespace WebServiceClient
 				set
 				{
 					_download = value;
-				}
-			}
-
-			public new long Milliseconds
-			{
-				get
-				{
-					return _milliseconds;
-				}
-				set
-				{
-					_milliseconds = value;
 				}
 			}
 		}

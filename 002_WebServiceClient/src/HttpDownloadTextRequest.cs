@@ -89,15 +89,6 @@ namespace WebServiceClient
 			base.BeginGetResponse();
 		}
 
-		internal HttpDownloadTextResponse EndGetResponse()
-		{
-			if (_cancelled)
-			{
-				throw new InvalidOperationException();
-			}
-			return new HttpDownloadTextResponse(this, _response, _contents);
-		}
-
 		protected override void RequestWorker()
 		{
 			RaiseExceptionIfCancelled();

@@ -26,11 +26,6 @@ namespace WebServiceClient
 			this._credential = new NetworkCredential();
 		}
 
-		public NetCredential(string userName, string password)
-		{
-			this._credential = new NetworkCredential(userName, password);
-		}
-
 		internal NetCredential(NetworkCredential credential)
 		{
 			this._credential = credential;

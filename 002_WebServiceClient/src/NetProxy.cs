@@ -25,11 +25,6 @@ namespace WebServiceClient
 		{
 			this._proxy = new WebProxy();
 		}
-
-		public NetProxy(string address)
-		{
-			this._proxy = new WebProxy(address);
-		}
 		#endregion
 
 		#region Properties

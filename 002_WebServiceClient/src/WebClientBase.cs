@@ -75,12 +75,6 @@ namespace WebServiceClient
 		#endregion
 
 		#region Properties
-		/// <summary>
-		/// クライアントのセッション情報 (すべての要求で共有するクッキー コンテナーなど) を取得します。
-		/// </summary>
-		public SessionInfo SessionInfo
-		{ get { return this._sessionInfo; } }
-
 		public ISynchronizeInvoke Invoker
 		{
 			get { return this._invoker; }

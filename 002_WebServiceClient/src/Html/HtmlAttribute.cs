@@ -18,11 +18,6 @@ namespace WebServiceClient.Html
 			_attribute = attribute;
 		}
 
-		public string Name
-		{
-			get { return _attribute.Name; }
-		}
-
 		/// <summary>
 		/// 実体参照を戻した属性値。
 		/// </summary>

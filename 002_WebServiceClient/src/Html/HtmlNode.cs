@@ -31,11 +31,6 @@ namespace WebServiceClient.Html
 			return new HtmlText(node);
 		}
 
-		internal Hap.HtmlNode InternalNode
-		{
-			get { return _node; }
-		}
-
 		/// <summary>
 		/// 親の要素。最上位のノードでは null を返します。
 		/// </summary>

@@ -28,11 +28,6 @@ namespace WebServiceClient.NicoVideo
 			: base(initializer, userInfo)
 		{
 		}
-		
-		public DownloadVideoRequest(NicoHttpRequest parent)
-			: base(parent)
-		{
-		}
 	#endregion
 		
 		public override void Dispose()

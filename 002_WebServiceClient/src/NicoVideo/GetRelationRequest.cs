@@ -22,10 +22,6 @@ namespace WebServiceClient.NicoVideo
         {
         }
 
-        public GetRelationRequest(NicoHttpRequest parent) : base(parent)
-        {
-        }
-
         public override void Dispose()
         {
             if (_isDisposed)

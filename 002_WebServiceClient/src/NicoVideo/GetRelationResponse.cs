@@ -125,23 +125,8 @@ namespace WebServiceClient.NicoVideo
 	[ComVisible(false)]
 	public class GetRelationException : AsyncWebException
 	{
-		public GetRelationException() :
-			base(@"関連動画を取得出来ませんでした。")
-		{
-		}
-
-		public GetRelationException(string message) :
-			base(message)
-		{
-		}
-
 		public GetRelationException(Exception innerException) :
-			base(@"関連動画を取得出来ませんでした。", innerException)
-		{
-		}
-
-		public GetRelationException(string message, Exception innerException) :
-			base(message, innerException)
+			base(DefaultMessage, innerException)
 		{
 		}
 

@@ -69,13 +69,6 @@ namespace WebServiceClient.NicoVideo {
       base.BeginGetResponse();
     }
 
-    internal GetSponsorResponse EndGetResponse() {
-      if (_cancelled) {
-        throw new InvalidOperationException();
-      }
-      return new GetSponsorResponse(this, _response, _contents);
-    }
-
     protected override void RequestWorker() {
       try {
         RaiseExceptionIfCancelled();

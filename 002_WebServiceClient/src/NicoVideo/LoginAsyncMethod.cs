@@ -24,10 +24,6 @@ namespace WebServiceClient.NicoVideo {
       : base(initializer, userInfo) {
     }
 
-    public LoginRequest(NicoHttpRequest parent)
-      : base(parent) {
-    }
-
     public override void Dispose() {
       if (_isDisposed) {
         return;
@@ -265,20 +261,8 @@ namespace WebServiceClient.NicoVideo {
   public class LoginException : AsyncWebException {
     protected const string DefaultMessage = "ログイン出来ませんでした。";
 
-    public LoginException()
-      : base(DefaultMessage) {
-    }
-
-    public LoginException(string message)
-      : base(message) {
-    }
-
     public LoginException(Exception innerException)
       : base(DefaultMessage, innerException) {
-    }
-
-    public LoginException(string message, Exception innerException)
-      : base(message, innerException) {
     }
 
     /// <summary>既定値で、SerializationInfo クラスの新しいインスタンスを初期化します。</summary>

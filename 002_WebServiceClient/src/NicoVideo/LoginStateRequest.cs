@@ -24,10 +24,6 @@ namespace WebServiceClient.NicoVideo {
       : base(initializer, userInfo) {
     }
 
-    public LoginStateRequest(NicoHttpRequest parent)
-      : base(parent) {
-    }
-
     public override void Dispose() {
       if (_isDisposed) {
         return;

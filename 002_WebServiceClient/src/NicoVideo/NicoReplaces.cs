@@ -27,11 +27,6 @@ namespace WebServiceClient.NicoVideo {
         return this._replaces[index];
       }
     }
-    public NicoReplace this[string search] {
-      get {
-        return this._replaces[search];
-      }
-    }
     public int Count {
       get {
         if (this._replaces != null) {

@@ -26,10 +26,6 @@ namespace WebServiceClient.NicoVideo
 		{
 		}
 
-		public PostCommentRequest(NicoHttpRequest parent) : base(parent)
-		{
-		}
-
 		public override void Dispose()
 		{
 			if (_isDisposed)

@@ -25,13 +25,6 @@ namespace WebServiceClient.NicoVideo {
         /// </summary>
         public TagSearchRequest(AsyncWebRequest.AsyncWebInfo initializer, NicoUserInfo userInfo)
             : base(initializer, userInfo) {}
-
-        /// <summary>
-        /// TagSearchRequestクラスの新しいインスタンスを初期化します
-        /// </summary>
-        /// <param name="parent">イベントハンドラを共有する親を指定します</param>
-        public TagSearchRequest(NicoHttpRequest parent)
-            : base(parent) {}
         #endregion
 
         #region Method

@@ -53,20 +53,8 @@ namespace WebServiceClient.NicoVideo {
     public class TagSearchException : AsyncWebException {
         protected const string DefaultMessage = "タグ検索結果を取得できませんでした。";
 
-        public TagSearchException()
-            : base(DefaultMessage) {
-        }
-
-        public TagSearchException(string message)
-            : base(message) {
-        }
-
         public TagSearchException(Exception innerException)
             : base(DefaultMessage, innerException) {
-        }
-
-        public TagSearchException(string message, Exception innerException)
-            : base(message, innerException) {
         }
 
         protected TagSearchException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)

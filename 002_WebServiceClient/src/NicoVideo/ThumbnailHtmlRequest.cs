@@ -95,15 +95,6 @@ namespace WebServiceClient.NicoVideo
             base.BeginGetResponse();
         }
 
-        internal ThumbnailHtmlResponse EndGetResponse()
-        {
-            if (_cancelled)
-            {
-                throw new InvalidOperationException();
-            }
-            return new ThumbnailHtmlResponse(this, _response, _contents);
-        }
-
         protected override void RequestWorker()
         {
             try
@@ -186,19 +177,7 @@ namespace WebServiceClient.NicoVideo
     {
         protected const string DefaultMessage = "サムネイルHTMLを取得できませんでした。";
 
-        public ThumbnailHtmlException() : base(DefaultMessage)
-        {
-        }
-
-        public ThumbnailHtmlException(string message) : base(message)
-        {
-        }
-
         public ThumbnailHtmlException(Exception innerException) : base(DefaultMessage, innerException)
-        {
-        }
-
-        public ThumbnailHtmlException(string message, Exception innerException) : base(message, innerException)
         {
         }
 

@@ -78,15 +78,6 @@ namespace WebServiceClient.NicoVideo
             base.BeginGetResponse();
         }
 
-        internal WatchInfoResponse EndGetResponse()
-        {
-            if (_cancelled)
-            {
-                throw new InvalidOperationException();
-            }
-            return new WatchInfoResponse(this, _response, _contents);
-        }
-
         protected override void RequestWorker()
         {
             try

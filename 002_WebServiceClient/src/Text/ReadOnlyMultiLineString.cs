@@ -22,12 +22,6 @@ namespace WebServiceClient.Text
 
 		#region Constructor
 		/// <summary>
-		/// 指定した文字列で <see cref="ReadOnlyMultiLineString"/> クラスの新しいインスタンスを初期化します。
-		/// </summary>
-		/// <param name="value">文字列。</param>
-		public ReadOnlyMultiLineString(string value) : this(new MultiLineString(value)) { }
-
-		/// <summary>
 		/// <see cref="MultiLineString"/> の読み取り専用のビューとして新しいインスタンスを初期化します。
 		/// 元の文字列の変更はこのインスタンスにも現れます。
 		/// </summary>
