@@ -26,9 +26,6 @@ namespace WebServiceClient.Tests
 			Directory.CreateDirectory(_folder);
 			_client.SetTaskWaitTimeAll(-1);
 			_client.SetRequestWaitTimeAll(-1);
-			// Each running request holds a pool thread; earlier tests' requests must not delay
-			// the starts that the timing tests measure.
-			ThreadPool.SetMinThreads(32, 32);
 		}
 
 		public void Dispose()

@@ -92,7 +92,8 @@ namespace WebServiceClient.Tests
 						break;
 					case "/slow":
 						response.ContentLength64 = Data.Length;
-						for (int i = 0; i < Data.Length; i += 1000)
+						// Stops with the server, so a cancelled test leaves no thread writing on.
+						for (int i = 0; i < Data.Length && _listener.IsListening; i += 1000)
 						{
 							response.OutputStream.Write(Data, i, 1000);
 							response.OutputStream.Flush();
