@@ -10,7 +10,8 @@ bash stubs/start-site.sh start "$port" || exit 1
 bash tests/ftp-server.sh start || exit 1
 bash stubs/browser/build.sh tests/WebServiceClient.Tests/bin/Debug/net48 >/dev/null || exit 1
 trap 'bash stubs/start-site.sh stop "$port" >/dev/null; bash tests/ftp-server.sh stop >/dev/null' EXIT
-export http_proxy=http://127.0.0.1:$port no_proxy=127.0.0.1,localhost MONO_IOMAP=all
+# The site is in Japan: dates are read in its time zone, where local and UTC differ.
+export http_proxy=http://127.0.0.1:$port no_proxy=127.0.0.1,localhost MONO_IOMAP=all TZ=Asia/Tokyo
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 result=$(mktemp)
 errors=$(mktemp)
