@@ -10,6 +10,10 @@ bash stubs/start-site.sh start "$port" || exit 1
 bash tests/ftp-server.sh start || exit 1
 bash stubs/browser/build.sh tests/WebServiceClient.Tests/bin/Debug/net48 >/dev/null || exit 1
 trap 'bash stubs/start-site.sh stop "$port" >/dev/null; bash tests/ftp-server.sh stop >/dev/null' EXIT
+# A request run without a synchronization context holds its pool thread until its completion,
+# posted to the same pool, has run (AsyncWebRequest.BeginThread); tests run many such requests,
+# so the pool starts with more threads than Mono's one per CPU.
+export MONO_THREADS_PER_CPU=16
 # The site is in Japan: dates are read in its time zone, where local and UTC differ.
 export http_proxy=http://127.0.0.1:$port no_proxy=127.0.0.1,localhost MONO_IOMAP=all TZ=Asia/Tokyo
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
