@@ -5,14 +5,18 @@
 set -e
 cd "$(dirname "$0")/.."
 dotnet build WebServiceClient.slnx -nologo -v q
-bash stubs/start-site.sh start 8888
+# Port 8889, so a test run's stand-in on 8888 is left alone.
+bash stubs/start-site.sh start 8889
 bash stubs/browser/build.sh 001_Test/bin/Debug/net48 >/dev/null
 if [ -z "${BROWSER_COOKIE_DIR:-}" ]; then
 	bash stubs/browser/make-cookies.sh /tmp/browser-cookies >/dev/null
 	export BROWSER_COOKIE_DIR=/tmp/browser-cookies/live
 fi
-export http_proxy=http://127.0.0.1:8888 MONO_IOMAP=all
+export http_proxy=http://127.0.0.1:8889 MONO_IOMAP=all
+# The stand-in is stopped when Test.exe ends.
+trap 'bash stubs/start-site.sh stop 8889' EXIT
 if [ -n "${DISPLAY:-}" ]; then
-	exec mono 001_Test/bin/Debug/net48/Test.exe
+	mono 001_Test/bin/Debug/net48/Test.exe
+else
+	xvfb-run -a mono 001_Test/bin/Debug/net48/Test.exe
 fi
-exec xvfb-run -a mono 001_Test/bin/Debug/net48/Test.exe

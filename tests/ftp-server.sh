@@ -14,7 +14,10 @@ PIDFILE="$BASE/vsftpd.pid"
 
 stop() {
 	if [ -f "$PIDFILE" ]; then
-		kill "$(cat "$PIDFILE")" 2>/dev/null || true
+		PID="$(cat "$PIDFILE")"
+		kill "$PID" 2>/dev/null || true
+		# Wait until it has left the port, so a restart does not race it.
+		for _ in $(seq 50); do kill -0 "$PID" 2>/dev/null || break; sleep 0.1; done
 		rm -f "$PIDFILE"
 	fi
 }

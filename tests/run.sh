@@ -4,12 +4,13 @@
 # SITE_PORT, FTP_TEST_PORT and FTP_TEST_DIR (with FTP_TEST_URL) move the servers, so runs can overlap.
 set -u
 cd "$(dirname "$0")/.."
-dotnet build WebServiceClient.slnx -nologo -v q || exit 1
+fail() { echo "$1" >&2; echo "0 passed, 1 failed"; exit 1; }
+dotnet build WebServiceClient.slnx -nologo -v q || fail "build failed"
 port="${SITE_PORT:-8888}"
-bash stubs/start-site.sh start "$port" || exit 1
-bash tests/ftp-server.sh start || exit 1
-bash stubs/browser/build.sh tests/WebServiceClient.Tests/bin/Debug/net48 >/dev/null || exit 1
 trap 'bash stubs/start-site.sh stop "$port" >/dev/null; bash tests/ftp-server.sh stop >/dev/null' EXIT
+bash stubs/start-site.sh start "$port" || fail "the site's stand-in did not start"
+bash tests/ftp-server.sh start || fail "the FTP server did not start"
+bash stubs/browser/build.sh tests/WebServiceClient.Tests/bin/Debug/net48 >/dev/null || fail "the browser's stand-in did not build"
 # A request run without a synchronization context holds its pool thread until its completion,
 # posted to the same pool, has run (AsyncWebRequest.BeginThread); tests run many such requests,
 # so the pool starts with more threads than Mono's one per CPU.

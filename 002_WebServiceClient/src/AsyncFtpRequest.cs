@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Net;
-using System.Reflection;
-using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 
 namespace WebServiceClient {
@@ -40,15 +38,7 @@ namespace WebServiceClient {
 		/// 待機中にキャンセルされた場合は AbortRequestException をスローします。
 		/// </summary>
 		protected FtpWebRequest FtpOpenRequest(string url, string method, bool useBinary) {
-			RaiseExceptionIfCancelled();
-			if (_waitTime > 0 && WaitOne(_waitTime, false)) {
-				throw new AbortRequestException();
-			}
-			RaiseExceptionIfCancelled();
-			if (_response != null) {
-				_response.Close();
-				_response = null;
-			}
+			WaitRequest();
 			FtpWebRequest request = FtpCreateRequest(url, method, useBinary);
 			_request = request;
 			return request;
@@ -58,22 +48,7 @@ namespace WebServiceClient {
 		/// _request の応答を取得します。キャンセルによる失敗は AbortRequestException になります。
 		/// </summary>
 		protected void FtpGetResponse() {
-			// A cancel that came before _request was stored could not abort it.
-			RaiseExceptionIfCancelled();
-			try {
-				_response = _request.GetResponse();
-			} catch (WebException ex) {
-				if (_cancelled) {
-					throw new AbortRequestException(ex);
-				}
-				throw;
-			}
-			bool cancel = false;
-			OnAsyncResponse(this, _response, null, ref cancel);
-			if (cancel) {
-				_cancelled = true;
-				throw new AbortRequestException();
-			}
+			GetRequestResponse(false);
 		}
 		
 		/// <summary>
@@ -96,23 +71,6 @@ namespace WebServiceClient {
 				if (_response != null) {
 					_response.Close();
 					_response = null;
-				}
-			}
-		}
-		
-		/// <summary>
-		/// イベントのハンドラーを直接、または Invoker のスレッドが異なる場合は Invoker を通して呼び出します。
-		/// </summary>
-		protected static void EventInvoke(ISynchronizeInvoke invoker, Delegate callback, AsyncFtpRequest sender, EventArgs args) {
-			if (callback != null) {
-				if (invoker != null && invoker.InvokeRequired) {
-					invoker.Invoke(callback, new object[] { sender, args });
-				} else {
-					try {
-						callback.DynamicInvoke(sender, args);
-					} catch (TargetInvocationException ex) {
-						ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
-					}
 				}
 			}
 		}

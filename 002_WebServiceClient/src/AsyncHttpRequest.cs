@@ -5,7 +5,6 @@ using System.IO;
 using System.Net;
 using System.Runtime.InteropServices;
 using System.Text;
-using WebServiceClient.Text;
 
 namespace WebServiceClient {
 	/// <summary>
@@ -72,56 +71,13 @@ namespace WebServiceClient {
 		protected void HttpGetResponse(string url, string referer, string param) {
 			WaitRequest();
 			_request = HttpGetRequest(url, referer, param);
-			GetHttpResponse();
+			GetRequestResponse(true);
 		}
 		
 		protected void HttpPostResponse(string url, string referer, string contentType, string data) {
 			WaitRequest();
 			_request = HttpPostRequest(url, referer, contentType, data);
-			GetHttpResponse();
-		}
-		
-		/// <summary>
-		/// 要求の待ち時間だけ待機します。待機中にキャンセルされた場合は AbortRequestException をスローします。
-		/// </summary>
-		private void WaitRequest() {
-			RaiseExceptionIfCancelled();
-			if (_waitTime > 0 && WaitOne(_waitTime, false)) {
-				throw new AbortRequestException();
-			}
-			RaiseExceptionIfCancelled();
-		}
-		
-		/// <summary>
-		/// 応答を取得します。エラーの応答 (404 など) も応答として保持します。
-		/// </summary>
-		private void GetHttpResponse() {
-			if (_response != null) {
-				_response.Close();
-				_response = null;
-			}
-			// A cancel that came before _request was stored could not abort it.
-			RaiseExceptionIfCancelled();
-			try {
-				_response = _request.GetResponse();
-			} catch (WebException ex) {
-				if (_cancelled) {
-					if (ex.Response != null) {
-						ex.Response.Close();
-					}
-					throw new AbortRequestException(ex);
-				}
-				if (ex.Response == null) {
-					throw;
-				}
-				_response = ex.Response;
-			}
-			bool cancel = false;
-			OnAsyncResponse(this, _response, null, ref cancel);
-			if (cancel) {
-				_cancelled = true;
-				throw new AbortRequestException();
-			}
+			GetRequestResponse(true);
 		}
 		
 		/// <summary>
@@ -132,34 +88,6 @@ namespace WebServiceClient {
 			if (response != null && (int)response.StatusCode >= 400) {
 				throw new WebException(string.Format("({0}) {1}", (int)response.StatusCode, response.StatusDescription), null, WebExceptionStatus.ProtocolError, response);
 			}
-		}
-		
-		/// <summary>
-		/// 応答の本文を文字セット (指定がない場合は UTF-8) で読み取ります。ストリームは一度だけ読み取れます。
-		/// </summary>
-		protected MultiLineString GetResponseText() {
-			MemoryStream stream = new MemoryStream();
-			using (Stream readStream = _response.GetResponseStream()) {
-				CopyStreamData(readStream, stream, 0L, long.MaxValue);
-			}
-			RaiseExceptionIfCancelled();
-			return new MultiLineString(GetEncoding(_response.ContentType).GetString(stream.GetBuffer(), 0, (int)stream.Length));
-		}
-		
-		private static Encoding GetEncoding(string contentType) {
-			if (contentType != null) {
-				foreach (string part in contentType.Split(';')) {
-					string[] pair = part.Split(new char[] { '=' }, 2);
-					if (pair.Length == 2 && pair[0].Trim().Equals("charset", StringComparison.OrdinalIgnoreCase)) {
-						try {
-							return Encoding.GetEncoding(pair[1].Trim().Trim('"'));
-						} catch (ArgumentException) {
-							break;
-						}
-					}
-				}
-			}
-			return Encoding.UTF8;
 		}
 	}
 }

@@ -78,10 +78,7 @@ namespace WebServiceClient
 		/// <returns>タスク ID。</returns>
 		public int DownloadTextAsync(string url, string referer, string param, object userState)
 		{
-			HttpDownloadTextRequest request = new HttpDownloadTextRequest(CreateWebInfo((int)WebRequestType.DownloadText, userState));
-			request.SetParam(url, referer, param);
-			request.DownloadTextCompleted += this.DownloadTextCompleted;
-			return StartRequest(request);
+			return StartDownloadText((int)WebRequestType.DownloadText, url, referer, param, this.DownloadTextCompleted, userState);
 		}
 
 		/// <summary>
@@ -90,10 +87,7 @@ namespace WebServiceClient
 		/// <returns>タスク ID。</returns>
 		public int DownloadStreamAsync(string url, string referer, string param, Stream stream, long start, long length, object userState)
 		{
-			HttpDownloadStreamRequest request = new HttpDownloadStreamRequest(CreateWebInfo((int)WebRequestType.DownloadStream, userState));
-			request.SetParam(url, referer, param, stream, start, length);
-			request.DownloadStreamCompleted += this.DownloadStreamCompleted;
-			return StartRequest(request);
+			return StartDownloadStream((int)WebRequestType.DownloadStream, url, referer, param, stream, start, length, this.DownloadStreamCompleted, userState);
 		}
 
 		/// <summary>
@@ -103,13 +97,7 @@ namespace WebServiceClient
 		/// <returns>タスク ID。</returns>
 		public int DownloadFileAsync(string url, string referer, string param, string fullPath, bool resume, object userState)
 		{
-			long start = (resume && File.Exists(fullPath)) ? new FileInfo(fullPath).Length : 0L;
-			HttpDownloadFileRequest request = new HttpDownloadFileRequest(CreateWebInfo((int)WebRequestType.DownloadFile, userState));
-			request.SetParam(url, referer, param, fullPath, start);
-			request.DownloadFileBegin += this.DownloadFileBegin;
-			request.DownloadFileProgress += this.DownloadFileProgress;
-			request.DownloadFileCompleted += this.DownloadFileCompleted;
-			return StartRequest(request);
+			return StartDownloadFile((int)WebRequestType.DownloadFile, url, referer, param, fullPath, resume, this.DownloadFileBegin, this.DownloadFileProgress, this.DownloadFileCompleted, userState);
 		}
 
 		/// <summary>

@@ -3,8 +3,12 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
+using WebServiceClient.Text;
 
 namespace WebServiceClient {
 	[DebuggerDisplay("TaskId = {TaskId}, IsCompleted = {IsCompleted}, Cancelled = {Cancelled}"), TypeConverter(typeof(ExpandableObjectConverter)), ClassInterface(ClassInterfaceType.None), ComVisible(true), ComDefaultInterface(typeof(IAsyncWebRequest))]
@@ -442,6 +446,97 @@ namespace WebServiceClient {
 		protected virtual void RaiseExceptionIfCancelled(AsyncWebResponse response) {
 			if (response.Cancelled) {
 				throw new AbortRequestException();
+			}
+		}
+		
+		/// <summary>
+		/// 要求の待ち時間だけ待機します。待機中にキャンセルされた場合は AbortRequestException をスローします。
+		/// </summary>
+		protected void WaitRequest() {
+			RaiseExceptionIfCancelled();
+			if (_waitTime > 0 && WaitOne(_waitTime, false)) {
+				throw new AbortRequestException();
+			}
+			RaiseExceptionIfCancelled();
+		}
+		
+		/// <summary>
+		/// 前の応答を閉じて _request の応答を取得します。キャンセルによる失敗は AbortRequestException に
+		/// なります。keepErrorResponse が true の場合は、エラーの応答 (404 など) も応答として保持します。
+		/// </summary>
+		protected void GetRequestResponse(bool keepErrorResponse) {
+			if (_response != null) {
+				_response.Close();
+				_response = null;
+			}
+			// A cancel that came before _request was stored could not abort it.
+			RaiseExceptionIfCancelled();
+			try {
+				_response = _request.GetResponse();
+			} catch (WebException ex) {
+				if (_cancelled) {
+					if (ex.Response != null) {
+						ex.Response.Close();
+					}
+					throw new AbortRequestException(ex);
+				}
+				if (!keepErrorResponse || ex.Response == null) {
+					throw;
+				}
+				_response = ex.Response;
+			}
+			bool cancel = false;
+			OnAsyncResponse(this, _response, null, ref cancel);
+			if (cancel) {
+				_cancelled = true;
+				throw new AbortRequestException();
+			}
+		}
+		
+		/// <summary>
+		/// 応答の本文を文字セット (HTTP の応答で指定がない場合と FTP の応答は UTF-8) で読み取ります。
+		/// ストリームは一度だけ読み取れます。
+		/// </summary>
+		protected MultiLineString GetResponseText() {
+			MemoryStream stream = new MemoryStream();
+			using (Stream readStream = _response.GetResponseStream()) {
+				CopyStreamData(readStream, stream, 0L, long.MaxValue);
+			}
+			RaiseExceptionIfCancelled();
+			HttpWebResponse response = _response as HttpWebResponse;
+			return new MultiLineString(GetEncoding(response != null ? response.ContentType : null).GetString(stream.GetBuffer(), 0, (int)stream.Length));
+		}
+		
+		private static Encoding GetEncoding(string contentType) {
+			if (contentType != null) {
+				foreach (string part in contentType.Split(';')) {
+					string[] pair = part.Split(new char[] { '=' }, 2);
+					if (pair.Length == 2 && pair[0].Trim().Equals("charset", StringComparison.OrdinalIgnoreCase)) {
+						try {
+							return Encoding.GetEncoding(pair[1].Trim().Trim('"'));
+						} catch (ArgumentException) {
+							break;
+						}
+					}
+				}
+			}
+			return Encoding.UTF8;
+		}
+		
+		/// <summary>
+		/// イベントのハンドラーを直接、または Invoker のスレッドが異なる場合は Invoker を通して呼び出します。
+		/// </summary>
+		protected static void EventInvoke(ISynchronizeInvoke invoker, Delegate callback, AsyncWebRequest sender, EventArgs args) {
+			if (callback != null) {
+				if (invoker != null && invoker.InvokeRequired) {
+					invoker.Invoke(callback, new object[] { sender, args });
+				} else {
+					try {
+						callback.DynamicInvoke(sender, args);
+					} catch (TargetInvocationException ex) {
+						ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
+					}
+				}
 			}
 		}
 	}

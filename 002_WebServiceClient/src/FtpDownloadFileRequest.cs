@@ -120,7 +120,6 @@ namespace WebServiceClient
 
 		protected override void RequestWorker()
 		{
-			RaiseExceptionIfCancelled();
 			_contents.Size = GetRemoteFileSize(_contents.RemotePath);
 			OnAsyncNextRequest(this);
 			FtpWebRequest request = FtpOpenRequest(_contents.RemotePath, WebRequestMethods.Ftp.DownloadFile, _contents.UseBinary);

@@ -1,18 +1,16 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
-using System.IO;
 using System.Net;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using System.Text;
 
 namespace WebServiceClient
 {
 	/// <summary>
 	/// Lists a remote directory, with details (ListDirectoryDetails, UNIX or DOS lines) or names
-	/// only (ListDirectory); any failure reaches callers as FtpListDirectoryException. Raises
-	/// FtpListDirectoryCompleted once when done.
+	/// only (ListDirectory); any failure but a cancel reaches callers as FtpListDirectoryException.
+	/// Raises FtpListDirectoryCompleted once when done.
 	/// </summary>
 	[ComVisible(true), TypeConverter(typeof(ExpandableObjectConverter)), ClassInterface(ClassInterfaceType.None), ComDefaultInterface(typeof(IAsyncWebRequest)), DebuggerDisplay("TaskId = {TaskId}, IsCompleted = {IsCompleted}, Cancelled = {Cancelled}")]
 	public class FtpListDirectoryRequest : AsyncFtpRequest
@@ -93,15 +91,9 @@ namespace WebServiceClient
 			{
 				FtpOpenRequest(_contents.RemotePath, _contents.IsDetails ? WebRequestMethods.Ftp.ListDirectoryDetails : WebRequestMethods.Ftp.ListDirectory, true);
 				FtpGetResponse();
-				MemoryStream stream = new MemoryStream();
-				using (Stream readStream = _response.GetResponseStream())
-				{
-					CopyStreamData(readStream, stream, 0L, long.MaxValue);
-				}
-				RaiseExceptionIfCancelled();
-				_contents.SetEntries(Encoding.UTF8.GetString(stream.GetBuffer(), 0, (int)stream.Length));
+				_contents.SetEntries(GetResponseText().ToString());
 			}
-			catch (Exception ex)
+			catch (Exception ex) when (!(ex is AbortRequestException))
 			{
 				throw new FtpListDirectoryException(ex);
 			}

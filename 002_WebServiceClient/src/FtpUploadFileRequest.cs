@@ -121,7 +121,6 @@ namespace WebServiceClient
 
 		protected override void RequestWorker()
 		{
-			RaiseExceptionIfCancelled();
 			if (!_contents.IsCreateNew)
 			{
 				_contents.Resume = GetRemoteFileSize(_contents.RemotePath);

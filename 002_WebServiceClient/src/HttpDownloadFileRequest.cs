@@ -121,7 +121,6 @@ namespace WebServiceClient
 
 		protected override void RequestWorker()
 		{
-			RaiseExceptionIfCancelled();
 			HttpGetResponse(_contents.Url, _contents.Referer, _contents.Param);
 			RaiseExceptionIfErrorStatus();
 			if (_contents.Resume > 0L && ((HttpWebResponse)_response).StatusCode != HttpStatusCode.PartialContent)
@@ -178,39 +177,6 @@ namespace WebServiceClient
 			{
 				base.OnAsyncCompleted(request, response, args);
 			}
-		}
-
-		/// <summary>
-		/// Runs the callback directly, or through the invoker when its thread differs.
-		/// </summary>
-		protected static void EventInvoke<TEventArgs>(ISynchronizeInvoke invoker, Action<AsyncHttpRequest, TEventArgs> callback, AsyncHttpRequest sender, TEventArgs args)
-		{
-			if (callback != null)
-			{
-				if (!(invoker != null && invoker.InvokeRequired))
-				{
-					callback(sender, args);
-				}
-				else
-				{
-					invoker.Invoke(new AsyncWebRequest.InvokeDelegate(() => callback(sender, args)), null);
-				}
-			}
-		}
-
-		protected static void EventInvoke(ISynchronizeInvoke invoker, AsyncWebClient.DownloadFileBeginDelegate callback, AsyncHttpRequest sender, HttpDownloadFileBeginEventArgs args)
-		{
-			EventInvoke<HttpDownloadFileBeginEventArgs>(invoker, (callback != null) ? new Action<AsyncHttpRequest, HttpDownloadFileBeginEventArgs>(callback) : null, sender, args);
-		}
-
-		protected static void EventInvoke(ISynchronizeInvoke invoker, AsyncWebClient.DownloadFileProgressDelegate callback, AsyncHttpRequest sender, HttpDownloadFileProgressEventArgs args)
-		{
-			EventInvoke<HttpDownloadFileProgressEventArgs>(invoker, (callback != null) ? new Action<AsyncHttpRequest, HttpDownloadFileProgressEventArgs>(callback) : null, sender, args);
-		}
-
-		protected static void EventInvoke(ISynchronizeInvoke invoker, AsyncWebClient.DownloadFileCompletedDelegate callback, AsyncHttpRequest sender, HttpDownloadFileCompletedEventArgs args)
-		{
-			EventInvoke<HttpDownloadFileCompletedEventArgs>(invoker, (callback != null) ? new Action<AsyncHttpRequest, HttpDownloadFileCompletedEventArgs>(callback) : null, sender, args);
 		}
 
 		[ComVisible(false), EditorBrowsable(EditorBrowsableState.Never)]

@@ -92,7 +92,6 @@ namespace WebServiceClient
 
 		protected override void RequestWorker()
 		{
-			RaiseExceptionIfCancelled();
 			HttpGetResponse(_contents.Url, _contents.Referer, _contents.Param);
 			RaiseExceptionIfErrorStatus();
 			if (_contents.Resume > 0L && ((HttpWebResponse)_response).StatusCode != HttpStatusCode.PartialContent)
@@ -145,7 +144,7 @@ namespace WebServiceClient
 				{
 					CloseResponse();
 					HttpDownloadStreamCompletedEventArgs e = new HttpDownloadStreamCompletedEventArgs(new HttpDownloadStreamResponse(this, _response, _contents), _contents);
-					CompletedInvoke(_invoker, _downloadStreamCompleted, this, e);
+					EventInvoke(_invoker, _downloadStreamCompleted, this, e);
 					_downloadStreamCompleted = null;
 					base.OnAsyncCompleted(this, _response, e);
 				}
@@ -153,21 +152,6 @@ namespace WebServiceClient
 			else
 			{
 				base.OnAsyncCompleted(request, response, args);
-			}
-		}
-
-		protected static void CompletedInvoke(ISynchronizeInvoke invoker, AsyncWebClient.DownloadStreamCompletedDelegate callback, AsyncHttpRequest sender, HttpDownloadStreamCompletedEventArgs args)
-		{
-			if (callback != null)
-			{
-				if (!(invoker != null && invoker.InvokeRequired))
-				{
-					callback(sender, args);
-				}
-				else
-				{
-					invoker.Invoke(new AsyncWebRequest.InvokeDelegate(() => callback(sender, args)), null);
-				}
 			}
 		}
 

@@ -91,11 +91,9 @@ namespace WebServiceClient
 
 		protected override void RequestWorker()
 		{
-			RaiseExceptionIfCancelled();
 			HttpGetResponse(_contents.Url, _contents.Referer, _contents.Param);
 			RaiseExceptionIfErrorStatus();
 			_contents.SetText(GetResponseText());
-			RaiseExceptionIfCancelled();
 		}
 
 		protected override void OnAsyncCompleted(AsyncWebRequest request, WebResponse response, EventArgs args)
@@ -106,7 +104,7 @@ namespace WebServiceClient
 				{
 					CloseResponse();
 					HttpDownloadTextCompletedEventArgs e = new HttpDownloadTextCompletedEventArgs(new HttpDownloadTextResponse(this, _response, _contents), _contents);
-					CompletedInvoke(_invoker, _downloadTextCompleted, this, e);
+					EventInvoke(_invoker, _downloadTextCompleted, this, e);
 					_downloadTextCompleted = null;
 					base.OnAsyncCompleted(this, _response, e);
 				}
@@ -114,21 +112,6 @@ namespace WebServiceClient
 			else
 			{
 				base.OnAsyncCompleted(request, response, args);
-			}
-		}
-
-		protected static void CompletedInvoke(ISynchronizeInvoke invoker, AsyncWebClient.DownloadTextCompletedDelegate callback, AsyncHttpRequest sender, HttpDownloadTextCompletedEventArgs args)
-		{
-			if (callback != null)
-			{
-				if (!(invoker != null && invoker.InvokeRequired))
-				{
-					callback(sender, args);
-				}
-				else
-				{
-					invoker.Invoke(new AsyncWebRequest.InvokeDelegate(() => callback(sender, args)), null);
-				}
 			}
 		}
 

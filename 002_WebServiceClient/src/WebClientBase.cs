@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.IO;
 using System.Net;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -168,9 +169,7 @@ namespace WebServiceClient
 			info.FormatAnalyzer = this._formatAnalyzer;
 			info.Tag = userState;
 			info.AsyncBegin = new AsyncWebRequest.AsyncBeginEventHandler(AsyncBeginHandler);
-			info.AsyncResponse = new AsyncWebRequest.AsyncResponseEventHandler(OnAsyncResponse);
 			info.AsyncCompleted = new AsyncWebRequest.AsyncCompletedEventHandler(AsyncCompletedHandler);
-			info.AsyncNextRequest = new AsyncWebRequest.AsyncNextRequestEventHandler(OnAsyncNextRequest);
 			info.TaskException = new AsyncWebRequest.TaskExceptionEventHandler(TaskExceptionHandler);
 			return info;
 		}
@@ -192,6 +191,48 @@ namespace WebServiceClient
 			}
 			Dispatch();
 			return taskId;
+		}
+
+		/// <summary>
+		/// URL の内容をテキストとして非同期にダウンロードする要求を、指定した種別で開始します。
+		/// </summary>
+		/// <param name="param">'?' を含まないクエリ文字列。空の場合は付加しません。</param>
+		/// <returns>タスク ID。</returns>
+		protected int StartDownloadText(int typeId, string url, string referer, string param, AsyncWebClient.DownloadTextCompletedDelegate completed, object userState)
+		{
+			HttpDownloadTextRequest request = new HttpDownloadTextRequest(CreateWebInfo(typeId, userState));
+			request.SetParam(url, referer, param);
+			request.DownloadTextCompleted += completed;
+			return StartRequest(request);
+		}
+
+		/// <summary>
+		/// URL の内容を、start の位置から length バイト (-1 は最後まで) ストリームに非同期にダウンロードする要求を、
+		/// 指定した種別で開始します。
+		/// </summary>
+		/// <returns>タスク ID。</returns>
+		protected int StartDownloadStream(int typeId, string url, string referer, string param, Stream stream, long start, long length, AsyncWebClient.DownloadStreamCompletedDelegate completed, object userState)
+		{
+			HttpDownloadStreamRequest request = new HttpDownloadStreamRequest(CreateWebInfo(typeId, userState));
+			request.SetParam(url, referer, param, stream, start, length);
+			request.DownloadStreamCompleted += completed;
+			return StartRequest(request);
+		}
+
+		/// <summary>
+		/// URL の内容をファイルに非同期にダウンロードする要求を、指定した種別で開始します。resume が true で
+		/// ファイルが存在する場合は、ファイルの長さの位置から続きをダウンロードします。
+		/// </summary>
+		/// <returns>タスク ID。</returns>
+		protected int StartDownloadFile(int typeId, string url, string referer, string param, string fullPath, bool resume, AsyncWebClient.DownloadFileBeginDelegate begin, AsyncWebClient.DownloadFileProgressDelegate progress, AsyncWebClient.DownloadFileCompletedDelegate completed, object userState)
+		{
+			long start = (resume && File.Exists(fullPath)) ? new FileInfo(fullPath).Length : 0L;
+			HttpDownloadFileRequest request = new HttpDownloadFileRequest(CreateWebInfo(typeId, userState));
+			request.SetParam(url, referer, param, fullPath, start);
+			request.DownloadFileBegin += begin;
+			request.DownloadFileProgress += progress;
+			request.DownloadFileCompleted += completed;
+			return StartRequest(request);
 		}
 
 		/// <summary>
@@ -429,20 +470,6 @@ namespace WebServiceClient
 					handler(request, args);
 				}
 			}
-		}
-
-		/// <summary>
-		/// 要求が応答を受け取ったときに呼ばれます。cancel を true にすると要求を中止します。
-		/// </summary>
-		protected virtual void OnAsyncResponse(AsyncWebRequest request, WebResponse response, EventArgs args, ref bool cancel)
-		{
-		}
-
-		/// <summary>
-		/// 同じタスクで次の要求を送信する前に呼ばれます。
-		/// </summary>
-		protected virtual void OnAsyncNextRequest(AsyncWebRequest request)
-		{
 		}
 		#endregion
 	}

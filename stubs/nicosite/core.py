@@ -1,8 +1,10 @@
 # Stand-in for the video site (*.nicovideo.jp), for tests and local runs only.
-# Core of the stand-in: shared site state, the route table, and the Request/Response types
-# that the route modules (video.py, info.py, search.py, server.py's login) use.
+# Core of the stand-in: shared site state (with the comment threads), the route table, the
+# Request/Response types and small helpers that the route modules (video.py, info.py, search.py,
+# server.py's login) use.
 # Python 3 standard library only.
 
+import datetime
 import json
 import os
 import re
@@ -11,6 +13,8 @@ import time
 import urllib.parse
 
 DEFAULT_DATA = os.path.join(os.path.dirname(os.path.abspath(__file__)), "data.json")
+LOCALE_HOST = r"(www|tw|es|de)\.nicovideo\.jp"
+COMMENT_SPACING = 3600
 
 
 class Site:
@@ -20,6 +24,7 @@ class Site:
         self.lock = threading.RLock()
         self.data = {}
         self.sessions = {}      # cookie value -> user dict (preset ones + login-created ones)
+        self.threads = {}       # thread id -> list of chat dicts, in number order
         self.path = None
 
     def load(self, path=DEFAULT_DATA):
@@ -29,6 +34,7 @@ class Site:
             self.path = path
             self.data = data
             self.sessions = {}
+            self.threads = {}
             now = time.time()
             for s in data.get("sessions", []):
                 # A preset session marked expired (or past its "expires" unix time) is left out,
@@ -56,12 +62,55 @@ class Site:
                     return u
         return None
 
+    def comments(self, v):
+        """The comment list of video v, in number order; change it only with `lock` held.
+        Made on first use: "comments" of them, no 1..N, posted every COMMENT_SPACING s from
+        first_retrieve, text "テストコメント <no>"; posted comments are appended."""
+        tid = str(v["thread_id"])
+        with self.lock:
+            if tid not in self.threads:
+                first = unix_time(v["first_retrieve"])
+                length = max(int(v.get("length", 1)), 1)
+                self.threads[tid] = [
+                    {"no": n, "vpos": (n * 737) % (length * 100), "date": first + n * COMMENT_SPACING,
+                     "mail": "184" if n % 3 == 0 else "", "user_id": "user%03d" % (n % 37),
+                     "premium": n % 5 == 0, "text": "テストコメント %d" % n}
+                    for n in range(1, int(v.get("comments", 0)) + 1)]
+            return self.threads[tid]
+
+    def last_comment(self, v):
+        """(number of comments, text of the newest or "") of video v."""
+        with self.lock:
+            chats = self.comments(v)
+            return len(chats), chats[-1]["text"] if chats else ""
+
     def session_user(self, value):
         """The user of a user_session cookie value, or None when unknown/expired."""
         if not value:
             return None
         with self.lock:
             return self.sessions.get(value)
+
+
+def unix_time(iso):
+    """Unix time of an ISO 8601 date with offset, e.g. "2007-03-06T00:33:00+09:00"."""
+    return int(datetime.datetime.fromisoformat(iso).timestamp())
+
+
+def number_id(video_id):
+    """The number of a video id ("sm9" -> "9"), or the id when it has no digits."""
+    return "".join(c for c in video_id if c.isdigit()) or video_id
+
+
+def thumbnail_url(v):
+    return "http://tn-skr.smilevideo.jp/smile?i=%s" % number_id(v["id"])
+
+
+def length_text(seconds, hours=False):
+    """m:ss, or h:mm:ss from an hour on when hours is set (getthumbinfo)."""
+    if hours and seconds >= 3600:
+        return "%d:%02d:%02d" % (seconds // 3600, seconds // 60 % 60, seconds % 60)
+    return "%d:%02d" % (seconds // 60, seconds % 60)
 
 
 site = Site()
@@ -147,6 +196,11 @@ class Response:
         self.content_type = content_type
         self.headers = list(headers or [])
         self.pace = 0.0     # seconds between 16 KB pieces of the body, like a slow line (0: at once)
+
+
+def text_response(body):
+    """200 with a text/plain body."""
+    return Response(200, body, "text/plain; charset=utf-8")
 
 
 _RANGE_RE = re.compile(r"bytes=(\d+)-(\d*)$")

@@ -14,9 +14,8 @@ import html
 import json
 from xml.sax.saxutils import escape as xml_escape
 
-from core import route, Response, site
+from core import route, Response, site, LOCALE_HOST, thumbnail_url as _thumbnail_url, length_text as _length_text
 
-LOCALE_HOST = r"(www|tw|es|de)\.nicovideo\.jp"
 UAD_HOST = r"uad-api\.nicovideo\.jp"
 DOMAINS = {"www": "jp", "tw": "tw", "es": "es", "de": "de"}
 
@@ -29,21 +28,6 @@ def _json(value):
 
 def _watch_url(req, v):
     return "http://%s/watch/%s" % (req.host, v["id"])
-
-
-def _thumbnail_url(v):
-    return "http://tn-skr.smilevideo.jp/smile?i=%s" % "".join(c for c in v["id"] if c.isdigit())
-
-
-def _length_text(seconds, hours):
-    """m:ss, or h:mm:ss from an hour on when hours is set (getthumbinfo)."""
-    if hours and seconds >= 3600:
-        return "%d:%02d:%02d" % (seconds // 3600, seconds // 60 % 60, seconds % 60)
-    return "%d:%02d" % (seconds // 60, seconds % 60)
-
-
-def _last_res(v):
-    return v.get("last_res_body", "テストコメント %d" % v.get("comments", 0))
 
 
 def _not_found_page(req):
@@ -89,6 +73,7 @@ def getthumbinfo(req):
                                     '</nicovideo_thumb_response>\n' % (code, text),
                         "text/xml; charset=utf-8")
     domain = DOMAINS.get(req.host.split(".")[0], "jp")
+    count, last_res = site.last_comment(v)
     tags = "".join('<tag%s>%s</tag>\n' % (' lock="1"' if t.get("lock") else "", xml_escape(t["name"]))
                    for t in v.get("tags", []))
     fields = [
@@ -96,10 +81,10 @@ def getthumbinfo(req):
         ("thumbnail_url", _thumbnail_url(v)), ("first_retrieve", v["first_retrieve"]),
         ("length", _length_text(int(v["length"]), True)), ("movie_type", v["type"]),
         ("size_high", str(v.get("size", 0))), ("size_low", str(v.get("size", 0))),
-        ("view_counter", str(v["view_counter"])), ("comment_num", str(v.get("comments", 0))),
+        ("view_counter", str(v["view_counter"])), ("comment_num", str(count)),
         ("mylist_counter", str(v["mylist_counter"])),
         # The reply carries the last comment HTML-encoded inside the XML.
-        ("last_res_body", html.escape(_last_res(v))), ("watch_url", _watch_url(req, v)),
+        ("last_res_body", html.escape(last_res)), ("watch_url", _watch_url(req, v)),
         ("thumb_type", "video"), ("embeddable", "1"), ("no_live_play", "0"),
     ]
     body = "".join("<%s>%s</%s>\n" % (n, xml_escape(val), n) for n, val in fields)
@@ -115,6 +100,7 @@ def thumb(req):
     if v is None:
         return _not_found_page(req)
     e = html.escape
+    count, last_res = site.last_comment(v)
     page = (
         '<html><head><title>%(title)s</title></head>\n<body>\n<div class="thumb_frm">\n'
         '<p><a href="%(watch)s" target="_blank"><img class="video_img" src="%(thumb)s" alt=""></a></p>\n'
@@ -126,9 +112,9 @@ def thumb(req):
         '<p class="video_res">%(res_body)s</p>\n'
         '</div>\n</body></html>\n') % {
         "title": e(v["title"]), "watch": e(_watch_url(req, v)), "thumb": e(_thumbnail_url(v)),
-        "view": "{:,}".format(int(v["view_counter"])), "res": "{:,}".format(int(v.get("comments", 0))),
+        "view": "{:,}".format(int(v["view_counter"])), "res": "{:,}".format(count),
         "mylist": "{:,}".format(int(v["mylist_counter"])), "length": _length_text(int(v["length"]), False),
-        "posted": e(v["first_retrieve"]), "description": e(v["description"]), "res_body": e(_last_res(v))}
+        "posted": e(v["first_retrieve"]), "description": e(v["description"]), "res_body": e(last_res)}
     return Response(200, page)
 
 

@@ -19,10 +19,11 @@ if [ "$(id -u)" != 0 ]; then
   command -v sudo >/dev/null && SUDO=sudo
 fi
 
-# CA: made once, kept while it is valid for 30 more days.
+# CA: made once, kept while it is valid for 30 more days. Each CA gets its own subject: Mono's store
+# names a certificate by its subject hash and keeps an older one of the same name.
 if ! openssl x509 -in "$DIR/ca.crt" -noout -checkend 2592000 >/dev/null 2>&1 || [ ! -f "$DIR/ca.key" ]; then
   openssl req -x509 -newkey rsa:2048 -nodes -sha256 -days 3650 \
-    -keyout "$DIR/ca.key" -out "$DIR/ca.crt" -subj "/CN=Video site stand-in test CA" \
+    -keyout "$DIR/ca.key" -out "$DIR/ca.crt" -subj "/CN=Video site stand-in test CA $(openssl rand -hex 4)" \
     -addext "basicConstraints=critical,CA:TRUE" -addext "keyUsage=critical,keyCertSign,cRLSign" 2>/dev/null
   rm -f "$DIR/server.crt"
   echo "make-cert: made CA $DIR/ca.crt"
@@ -48,14 +49,19 @@ EOF
   echo "make-cert: made server certificate $DIR/server.crt"
 fi
 
-# Trust: system store and Mono's store, only when the installed CA differs.
+# Trust: the system store when the installed CA differs, Mono's store whenever it lacks this CA.
 if ! cmp -s "$DIR/ca.crt" "$SYS_CA"; then
   $SUDO cp "$DIR/ca.crt" "$SYS_CA"
   $SUDO update-ca-certificates >/dev/null
+  echo "make-cert: CA installed in $SYS_CA"
+fi
+fingerprint() { openssl x509 -in "$1" -noout -fingerprint -sha256 2>/dev/null; }
+MONO_CA="/usr/share/.mono/new-certs/Trust/$(openssl x509 -in "$DIR/ca.crt" -noout -hash).0"
+if [ "$(fingerprint "$MONO_CA")" != "$(fingerprint "$DIR/ca.crt")" ]; then
   if command -v cert-sync >/dev/null; then
     $SUDO cert-sync /etc/ssl/certs/ca-certificates.crt >/dev/null
+    echo "make-cert: CA synced to Mono"
   else
     echo "make-cert: cert-sync not found (install ca-certificates-mono); Mono will not trust the CA" >&2
   fi
-  echo "make-cert: CA installed in $SYS_CA and synced to Mono"
 fi

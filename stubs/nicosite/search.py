@@ -10,18 +10,16 @@ import struct
 import urllib.parse
 import zlib
 
-from core import route, Response, file_response, site
+from core import route, Response, file_response, site, LOCALE_HOST as LOCALES, thumbnail_url, length_text, unix_time
 
-LOCALES = r"(www|tw|es|de)\.nicovideo\.jp"
 THUMB_HOST = r"tn-skr\d*\.smilevideo\.jp"
-THUMB_URL = "http://tn-skr.smilevideo.jp/smile?i=%s"
 
 # The sort letters of the search and relation queries, and the video field each sorts by.
 SORT_KEYS = {
     "f": lambda v: v.get("first_retrieve", ""),
     "n": lambda v: v.get("first_retrieve", ""),
     "v": lambda v: v.get("view_counter", 0),
-    "r": lambda v: v.get("comments", 0),
+    "r": lambda v: site.last_comment(v)[0],
     "m": lambda v: v.get("mylist_counter", 0),
     "l": lambda v: v.get("length", 0),
 }
@@ -61,14 +59,6 @@ def sorted_videos(videos, sort, order):
     return sorted(videos, key=key, reverse=(order != "a"))
 
 
-def number_id(video_id):
-    return "".join(c for c in video_id if c.isdigit()) or video_id
-
-
-def length_text(seconds):
-    return "%d:%02d" % (seconds // 60, seconds % 60)
-
-
 def posted_text(first_retrieve):
     return datetime.datetime.fromisoformat(first_retrieve).strftime("%Y/%m/%d %H:%M:%S")
 
@@ -79,6 +69,7 @@ def posted_text(first_retrieve):
 
 def thumb_frm(v):
     e = html.escape
+    count, last_res = site.last_comment(v)
     return (
         '<div class="thumb_frm">'
         '<div class="thumb_img"><a href="watch/%s" class="video"><img src="%s" class="video_w96" alt=""></a></div>'
@@ -91,11 +82,11 @@ def thumb_frm(v):
         '<li>マイ：<strong class="vinfo_mylist">%s</strong></li></ul>'
         '<p class="vinfo_last_res">%s</p>'
         '</div>\n' % (
-            e(v["id"]), e(THUMB_URL % number_id(v["id"])), length_text(v.get("length", 0)),
+            e(v["id"]), e(thumbnail_url(v)), length_text(v.get("length", 0)),
             e(v["id"]), e(v.get("title", "")), e(v.get("description", "")),
             posted_text(v.get("first_retrieve", "2007-03-06T00:33:00+09:00")),
-            format(v.get("view_counter", 0), ","), format(v.get("comments", 0), ","),
-            format(v.get("mylist_counter", 0), ","), e(v.get("last_res_body", "テストコメント"))))
+            format(v.get("view_counter", 0), ","), format(count, ","),
+            format(v.get("mylist_counter", 0), ","), e(last_res)))
 
 
 def search_page(req, kind, matches):
@@ -194,12 +185,12 @@ def getrelation(req):
            % (len(related), (len(related) + size - 1) // size, len(items)),
            '<type>video</type>\n']
     for v in items:
-        when = int(datetime.datetime.fromisoformat(v.get("first_retrieve", "2007-03-06T00:33:00+09:00")).timestamp())
+        when = unix_time(v.get("first_retrieve", "2007-03-06T00:33:00+09:00"))
         xml.append('<video><url>http://www.nicovideo.jp/watch/%s</url><thumbnail>%s</thumbnail>'
                    '<title>%s</title><view>%d</view><comment>%d</comment><mylist>%d</mylist>'
                    '<length>%d</length><time>%d</time></video>\n' % (
-                       e(v["id"]), e(THUMB_URL % number_id(v["id"])), e(v.get("title", "")),
-                       v.get("view_counter", 0), v.get("comments", 0), v.get("mylist_counter", 0),
+                       e(v["id"]), e(thumbnail_url(v)), e(v.get("title", "")),
+                       v.get("view_counter", 0), site.last_comment(v)[0], v.get("mylist_counter", 0),
                        v.get("length", 0), when))
     xml.append('</related_video>\n')
     return Response(200, "".join(xml), "text/xml; charset=utf-8")

@@ -220,10 +220,8 @@ namespace WebServiceClient.Tests
 		[Fact]
 		public void LoginFailsWithWrongPasswordThenSucceeds()
 		{
-			if (_f.Ui(() => _f.Field<GroupBox>("groupDownload").Enabled))
-			{
-				return; // already logged in by another test of this collection
-			}
+			// As at the start, whether or not another test of this collection logged in already.
+			_f.Ui(() => _f.Field<GroupBox>("groupDownload").Enabled = false);
 			_f.Ui(() =>
 			{
 				_f.Field<TextBox>("txtEmail").Text = "user@example.com";

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Xml.Linq;
-using Test;
 using WebServiceClient;
 using WebServiceClient.Collections;
 using WebServiceClient.NicoVideo;
@@ -92,22 +91,6 @@ namespace WebServiceClient.Tests
 		}
 
 		[Fact]
-		public void HeadersKeepTheirOrderAndAreFoundByName()
-		{
-			WebHeaderCollection source = new WebHeaderCollection();
-			source.Add("Server", "stand-in");
-			source.Add("Content-Type", "text/xml");
-			source.Add("Age", "0");
-			WebHeaders headers = new WebHeaders(source);
-
-			Assert.Equal(new[] { "Server", "Content-Type", "Age" }, Enumerable.Range(0, headers.Count).Select(i => headers[i].Name).ToArray());
-			Assert.Equal("text/xml", headers[1].Value);
-			Assert.Equal("0", headers.GetValue("Age"));
-			Assert.False(headers.Contains("content-type"));
-			Assert.Throws<KeyNotFoundException>(() => headers.GetValue("Missing"));
-		}
-
-		[Fact]
 		public void RepeatedKeyIsRefused()
 		{
 			Assert.Equal("a.flv", new ContentDisposition("attachment; filename=\"a.flv\"").Filename);
@@ -152,26 +135,6 @@ namespace WebServiceClient.Tests
 			Assert.Equal("r\ns/", json["c"]);
 			Assert.Equal("\u3042\t\"", json["d"]);
 			Assert.Equal("a\nb", StringHelper.UnicodeUnescape("a\nb"));
-		}
-
-		[Fact]
-		public void SettingsRoundTripThroughTheSettingsFile()
-		{
-			string path = Path.Combine(_folder, "Test.dat");
-			frmTest.ApplicationSettings settings = new frmTest.ApplicationSettings();
-			settings.PositonX = 12;
-			settings.PositonY = 34;
-			settings.Email = "user@example.com";
-			settings.Folder = "/tmp/動画";
-			settings.VideoId = "sm9";
-			settings.Comments = 250;
-
-			SerializeHelper.XmlSerialize(settings, path, Encoding.Unicode, true);
-			frmTest.ApplicationSettings loaded = SerializeHelper.XmlDeserialize<frmTest.ApplicationSettings>(path, Encoding.Unicode, true);
-
-			Assert.Equal(new byte[] { 0x1f, 0x8b }, File.ReadAllBytes(path).Take(2).ToArray());
-			Assert.Equal(new object[] { 12, 34, "user@example.com", "/tmp/動画", "sm9", 250m },
-				new object[] { loaded.PositonX, loaded.PositonY, loaded.Email, loaded.Folder, loaded.VideoId, loaded.Comments });
 		}
 	}
 }

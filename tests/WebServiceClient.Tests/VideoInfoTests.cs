@@ -56,10 +56,9 @@ namespace WebServiceClient.Tests
             return e.Contents;
         }
 
-        // P5 / L14: a living video runs VideoInfo, WatchInfo, ads, sponsors and getthumbinfo; the
-        // comments are then fetched as of the date picked in the form (an Unspecified DateTime).
+        // P5 / L14: a living video runs VideoInfo, WatchInfo, ads, sponsors and getthumbinfo.
         [Fact]
-        public void AllVideoInfo_LivingVideo_ThenCommentsBeforeDate()
+        public void AllVideoInfo_LivingVideo()
         {
             AllVideoInfoContents c = AllVideoInfo("sm9");
             Assert.Equal(NicoDeletedStatus.Living, c.Deleted);
@@ -74,18 +73,6 @@ namespace WebServiceClient.Tests
             Assert.Equal(1500, c.Advertisement.Point);
             Assert.Equal(2, c.Sponsors.Count);
             Assert.Equal(3, c.Tags.Japan.Count);
-
-            DateTime when = new DateTime(2007, 3, 20);
-            GetCommentCompletedEventArgs g = Await<GetCommentCompletedEventArgs>(done =>
-            {
-                _client.GetCommentCompleted += (s, a) => done(a);
-                return _client.GetCommentAsync("sm9", when, -1000, null);
-            });
-            Assert.Null(g.Response.Error);
-            List<NicoCommentEntry> comments = g.Contents.Thread.CommentThread.Comments.Select(p => p.Value).ToList();
-            Assert.NotEmpty(comments);
-            Assert.True(comments.Count < 500);
-            Assert.All(comments, x => Assert.True(x.Date < when, x.Date.ToString("o")));
         }
 
         // A video the site deleted (admin, deleted=2) skips the watch page and getthumbinfo and

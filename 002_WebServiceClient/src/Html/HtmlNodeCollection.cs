@@ -69,20 +69,15 @@ namespace WebServiceClient.Html
 		protected HtmlNodeCollection Find(Predicate<Hap.HtmlNode> match, bool searchChildren)
 		{
 			List<Hap.HtmlNode> found = new List<Hap.HtmlNode>();
+			// A node reached from more than one node of this collection is added once.
+			HashSet<Hap.HtmlNode> seen = new HashSet<Hap.HtmlNode>();
 			foreach (Hap.HtmlNode node in _nodes)
 			{
-				if (node.NodeType == Hap.HtmlNodeType.Element && match(node))
+				foreach (Hap.HtmlNode candidate in searchChildren ? node.DescendantsAndSelf() : new Hap.HtmlNode[] { node })
 				{
-					found.Add(node);
-				}
-				if (searchChildren)
-				{
-					foreach (Hap.HtmlNode descendant in node.Descendants())
+					if (candidate.NodeType == Hap.HtmlNodeType.Element && match(candidate) && seen.Add(candidate))
 					{
-						if (descendant.NodeType == Hap.HtmlNodeType.Element && match(descendant))
-						{
-							found.Add(descendant);
-						}
+						found.Add(candidate);
 					}
 				}
 			}

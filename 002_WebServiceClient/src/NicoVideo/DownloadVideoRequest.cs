@@ -72,6 +72,7 @@ namespace WebServiceClient.NicoVideo
 		/// <summary>
 		/// pathFormat は保存先のパスの書式です (例: "dir\&lt;TITLE&gt;(&lt;ID&gt;).&lt;EXT&gt;")。
 		/// resume が真なら、残っている一時ファイルの続きからダウンロードします。
+		/// getComment と useCache は内容に保持するだけで、この要求はコメントの取得もキャッシュの使用もしません。
 		/// </summary>
 		internal void SetParam(string videoId, string pathFormat, bool getComment, bool resume, bool useCache)
 		{
@@ -147,20 +148,21 @@ namespace WebServiceClient.NicoVideo
 			using (Stream readStream = _response.GetResponseStream()) {
 				byte[] head = new byte[BlockSize];
 				int headSize = 0;
+				int analyzedSize;
 				int count;
 				if (_start > 0L) {
+					// 続きの場合は一時ファイルの先頭で判別し、読んだ先頭は書き込みません。
 					using (FileStream tempStream = new FileStream(_contents.TempPath, FileMode.Open, FileAccess.Read)) {
-						headSize = tempStream.Read(head, 0, head.Length);
+						analyzedSize = tempStream.Read(head, 0, head.Length);
 					}
-					_formatAnalyzer.Analysis(ref head, headSize, 0L);
-					headSize = 0;
 				}
 				else {
 					while (headSize < head.Length && (count = readStream.Read(head, headSize, head.Length - headSize)) > 0) {
 						headSize += count;
 					}
-					_formatAnalyzer.Analysis(ref head, headSize, 0L);
+					analyzedSize = headSize;
 				}
+				_formatAnalyzer.Analysis(ref head, analyzedSize, 0L);
 				_contents.FullPath = _contents.GetPath(_formatAnalyzer.Extension.TrimStart('.'));
 				
 				BeginInvoke(_invoker, _downloadVideoBegin, this, new DownloadVideoBeginEventArgs(new DownloadVideoResponse(this, _response, _contents), _contents));

@@ -131,9 +131,8 @@ namespace WebServiceClient.NicoVideo
 		protected void GetThreadKey()
 		{
 			RaiseExceptionIfCancelled();
-			HttpGetResponse(_userInfo.Url.GetThreadKey, _userInfo.Url.GetThreadKeyReferer, "thread=" + _contents.ThreadId);
+			HttpGetResponse(_userInfo.Url.GetThreadKey, _userInfo.Url.GetThreadKeyReferer, CreateThreadParam());
 			Dictionary<string, string> values = HttpHelper.ParseUrlValues(GetResponseText().ToString(), Encoding.UTF8);
-			_response.Close();
 			string value;
 			_contents.ThreadKey = values.TryGetValue("threadkey", out value) ? value : "";
 			_contents.Force184 = values.TryGetValue("force_184", out value) ? value : "";
@@ -142,11 +141,20 @@ namespace WebServiceClient.NicoVideo
 		protected void GetWaybackKey()
 		{
 			RaiseExceptionIfCancelled();
-			HttpGetResponse(_userInfo.Url.GetWaybackKey, _userInfo.Url.GetWaybackKeyReferer, "thread=" + _contents.ThreadId);
+			HttpGetResponse(_userInfo.Url.GetWaybackKey, _userInfo.Url.GetWaybackKeyReferer, CreateThreadParam());
 			Dictionary<string, string> values = HttpHelper.ParseUrlValues(GetResponseText().ToString(), Encoding.UTF8);
-			_response.Close();
 			string value;
 			_contents.WaybackKey = values.TryGetValue("waybackkey", out value) ? value : "";
+		}
+		
+		/// <summary>
+		/// GetThreadKey と GetWaybackKey のクエリ文字列 (thread=スレッド ID) を作成します。
+		/// </summary>
+		private string CreateThreadParam()
+		{
+			Dictionary<string, string> values = new Dictionary<string, string>();
+			values.Add("thread", _contents.ThreadId);
+			return HttpHelper.CreateUrlValues(values, Encoding.UTF8);
 		}
 		
 		protected void GetThread()

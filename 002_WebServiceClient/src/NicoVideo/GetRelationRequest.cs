@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Net;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
 
 namespace WebServiceClient.NicoVideo
@@ -124,8 +126,12 @@ namespace WebServiceClient.NicoVideo
             }
             string order = (_contents.Order == NicoRelationOrder.Asc) ? "a" : "d";
             string video = (_contents.ThreadId == "") ? _contents.VideoId : _contents.ThreadId;
-            string param = string.Format("page={0}&sort={1}&order={2}&video={3}", _contents.Page, sort, order, Uri.EscapeDataString(video));
-            base.HttpGetResponse(_userInfo.Url.Relation, _userInfo.Url.RelationReferer, param);
+            Dictionary<string, string> param = new Dictionary<string, string>();
+            param.Add("page", _contents.Page.ToString());
+            param.Add("sort", sort);
+            param.Add("order", order);
+            param.Add("video", video);
+            base.HttpGetResponse(_userInfo.Url.Relation, _userInfo.Url.RelationReferer, HttpHelper.CreateUrlValues(param, Encoding.UTF8));
             _contents.RawData = GetResponseText().ToString();
             _contents.SetRelationXml();
             RaiseExceptionIfCancelled();

@@ -47,8 +47,7 @@ namespace WebServiceClient.NicoVideo {
     }
 
     /// <summary>
-    /// Must be called before GetResponse or BeginGetResponse. A null browserCookie skips the
-    /// browser and checks the session as it is.
+    /// Must be called before GetResponse or BeginGetResponse.
     /// </summary>
     internal void SetParam(IBrowserCookie browserCookie) {
       _browserCookie = browserCookie;
@@ -76,9 +75,7 @@ namespace WebServiceClient.NicoVideo {
     protected override void RequestWorker() {
       try {
         RaiseExceptionIfCancelled();
-        if (_browserCookie != null) {
-          ImportBrowserCookies();
-        }
+        ImportBrowserCookies();
         GetLoginState();
       } catch (Exception ex) {
         throw new LoginStateException(ex);

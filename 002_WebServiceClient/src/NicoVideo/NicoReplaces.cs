@@ -29,12 +29,7 @@ namespace WebServiceClient.NicoVideo {
     }
     public int Count {
       get {
-        if (this._replaces != null) {
-          return this._replaces.Count;
-        }
-        else {
-          return 0;
-        }
+        return this._replaces.Count;
       }
     }
     internal void Add(NicoReplace replace) {

@@ -64,7 +64,7 @@ namespace WebServiceClient.NicoVideo {
     #endregion
   }
   /// <summary>
-  /// One tag of a tag search with the number of videos using it, sorted by name.
+  /// One tag of a tag search with the number of videos using it.
   /// </summary>
   [
   ComVisible(true),
@@ -73,7 +73,7 @@ namespace WebServiceClient.NicoVideo {
   DebuggerDisplay("Name = {Name}, UseFrequency = {UseFrequency}"),
   System.ComponentModel.TypeConverter(typeof(System.ComponentModel.ExpandableObjectConverter))
   ]
-  public class NicoSearchTag : INicoSearchTag, IComparable<NicoSearchTag> {
+  public class NicoSearchTag : INicoSearchTag {
     protected string _name;
     protected int _useFrequency;
     #region Constructor
@@ -92,11 +92,6 @@ namespace WebServiceClient.NicoVideo {
       get {
         return this._useFrequency;
       }
-    }
-    #endregion
-    #region IComparable<NicoSearchTag> Members
-    int IComparable<NicoSearchTag>.CompareTo(NicoSearchTag tag) {
-      return this._name.CompareTo(tag._name);
     }
     #endregion
   }

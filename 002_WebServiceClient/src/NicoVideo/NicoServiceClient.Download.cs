@@ -63,9 +63,9 @@ namespace WebServiceClient.NicoVideo
 		/// </summary>
 		/// <param name="videoId">動画の ID</param>
 		/// <param name="pathFormat">保存先のパスの書式</param>
-		/// <param name="getComment">コメントも取得するかどうか</param>
+		/// <param name="getComment">コメントも取得するかどうか (Contents.GetComment に保持するだけで、コメントは取得しません)</param>
 		/// <param name="resume">一時ファイルが残っていれば続きからダウンロードするかどうか</param>
-		/// <param name="useCache">キャッシュを使うかどうか</param>
+		/// <param name="useCache">キャッシュを使うかどうか (Contents.UseCache に保持するだけで、キャッシュは使いません)</param>
 		/// <param name="userState">要求に付ける任意のオブジェクト</param>
 		public int DownloadVideoAsync(string videoId, string pathFormat, bool getComment, bool resume, bool useCache, object userState)
 		{

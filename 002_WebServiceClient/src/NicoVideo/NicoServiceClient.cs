@@ -26,16 +26,6 @@ namespace WebServiceClient.NicoVideo
 		protected IBrowserCookie _browserCookie;
 
 		[ComVisible(false)]
-		public delegate void DownloadTextCompletedDelegate(AsyncHttpRequest sender, HttpDownloadTextCompletedEventArgs e);
-		[ComVisible(false)]
-		public delegate void DownloadStreamCompletedDelegate(AsyncHttpRequest sender, HttpDownloadStreamCompletedEventArgs e);
-		[ComVisible(false)]
-		public delegate void DownloadFileBeginDelegate(AsyncHttpRequest sender, HttpDownloadFileBeginEventArgs e);
-		[ComVisible(false)]
-		public delegate void DownloadFileProgressDelegate(AsyncHttpRequest sender, HttpDownloadFileProgressEventArgs e);
-		[ComVisible(false)]
-		public delegate void DownloadFileCompletedDelegate(AsyncHttpRequest sender, HttpDownloadFileCompletedEventArgs e);
-		[ComVisible(false)]
 		public delegate void LoginStateCompletedDelegate(NicoHttpRequest sender, LoginStateCompletedEventArgs e);
 		[ComVisible(false)]
 		public delegate void LoginCompletedDelegate(NicoHttpRequest sender, LoginCompletedEventArgs e);
@@ -43,23 +33,23 @@ namespace WebServiceClient.NicoVideo
 		/// <summary>
 		/// HTTPのテキスト ダウンロード操作の完了を知らせます。
 		/// </summary>
-		public event DownloadTextCompletedDelegate DownloadTextCompleted;
+		public event AsyncWebClient.DownloadTextCompletedDelegate DownloadTextCompleted;
 		/// <summary>
 		/// HTTPのストリーム ダウンロード操作の完了を知らせます。
 		/// </summary>
-		public event DownloadStreamCompletedDelegate DownloadStreamCompleted;
+		public event AsyncWebClient.DownloadStreamCompletedDelegate DownloadStreamCompleted;
 		/// <summary>
 		/// HTTPのファイル ダウンロード操作の開始を知らせます。
 		/// </summary>
-		public event DownloadFileBeginDelegate DownloadFileBegin;
+		public event AsyncWebClient.DownloadFileBeginDelegate DownloadFileBegin;
 		/// <summary>
 		/// HTTPのファイル ダウンロード操作の進捗を知らせます。
 		/// </summary>
-		public event DownloadFileProgressDelegate DownloadFileProgress;
+		public event AsyncWebClient.DownloadFileProgressDelegate DownloadFileProgress;
 		/// <summary>
 		/// HTTPのファイル ダウンロード操作の完了を知らせます。
 		/// </summary>
-		public event DownloadFileCompletedDelegate DownloadFileCompleted;
+		public event AsyncWebClient.DownloadFileCompletedDelegate DownloadFileCompleted;
 		/// <summary>
 		/// ニコニコ動画用のログイン状態確認操作の完了を知らせます。
 		/// </summary>
@@ -107,14 +97,7 @@ namespace WebServiceClient.NicoVideo
 		/// </summary>
 		public int DownloadTextAsync(string url, string referer, string param, object userState)
 		{
-			HttpDownloadTextRequest request = new HttpDownloadTextRequest(CreateWebInfo((int)NicoRequestType.DownloadText, userState));
-			request.SetParam(url, referer, param);
-			DownloadTextCompletedDelegate completed = DownloadTextCompleted;
-			if (completed != null)
-			{
-				request.DownloadTextCompleted += new AsyncWebClient.DownloadTextCompletedDelegate(completed.Invoke);
-			}
-			return StartRequest(request);
+			return StartDownloadText((int)NicoRequestType.DownloadText, url, referer, param, DownloadTextCompleted, userState);
 		}
 
 		/// <summary>
@@ -122,39 +105,15 @@ namespace WebServiceClient.NicoVideo
 		/// </summary>
 		public int DownloadStreamAsync(string url, string referer, string param, Stream stream, long start, long length, object userState)
 		{
-			HttpDownloadStreamRequest request = new HttpDownloadStreamRequest(CreateWebInfo((int)NicoRequestType.DownloadStream, userState));
-			request.SetParam(url, referer, param, stream, start, length);
-			DownloadStreamCompletedDelegate completed = DownloadStreamCompleted;
-			if (completed != null)
-			{
-				request.DownloadStreamCompleted += new AsyncWebClient.DownloadStreamCompletedDelegate(completed.Invoke);
-			}
-			return StartRequest(request);
+			return StartDownloadStream((int)NicoRequestType.DownloadStream, url, referer, param, stream, start, length, DownloadStreamCompleted, userState);
 		}
 
 		/// <summary>
-		/// 指定したURLの内容をファイル fullPath にダウンロードします。resume が 0 より大きい場合はその位置から続けます。
+		/// 指定したURLの内容をファイル fullPath にダウンロードします。resume が true でファイルが存在する場合は、ファイルの長さの位置から続けます。
 		/// </summary>
-		public int DownloadFileAsync(string url, string referer, string param, string fullPath, long resume, object userState)
+		public int DownloadFileAsync(string url, string referer, string param, string fullPath, bool resume, object userState)
 		{
-			HttpDownloadFileRequest request = new HttpDownloadFileRequest(CreateWebInfo((int)NicoRequestType.DownloadFile, userState));
-			request.SetParam(url, referer, param, fullPath, resume);
-			DownloadFileBeginDelegate begin = DownloadFileBegin;
-			if (begin != null)
-			{
-				request.DownloadFileBegin += new AsyncWebClient.DownloadFileBeginDelegate(begin.Invoke);
-			}
-			DownloadFileProgressDelegate progress = DownloadFileProgress;
-			if (progress != null)
-			{
-				request.DownloadFileProgress += new AsyncWebClient.DownloadFileProgressDelegate(progress.Invoke);
-			}
-			DownloadFileCompletedDelegate completed = DownloadFileCompleted;
-			if (completed != null)
-			{
-				request.DownloadFileCompleted += new AsyncWebClient.DownloadFileCompletedDelegate(completed.Invoke);
-			}
-			return StartRequest(request);
+			return StartDownloadFile((int)NicoRequestType.DownloadFile, url, referer, param, fullPath, resume, DownloadFileBegin, DownloadFileProgress, DownloadFileCompleted, userState);
 		}
 
 		/// <summary>

@@ -35,11 +35,10 @@ namespace WebServiceClient.NicoVideo {
 		}
 		
 		/// <summary>
-		/// ロケールを取得、設定します。
+		/// ロケールを取得します。
 		/// </summary>
 		public LocaleCode Locale {
 			get { return _url.Locale; }
-			set { _url.Locale = value; }
 		}
 		
 		/// <summary>

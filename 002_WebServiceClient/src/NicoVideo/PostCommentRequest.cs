@@ -160,10 +160,11 @@ namespace WebServiceClient.NicoVideo
 		protected void GetPostKey()
 		{
 			RaiseExceptionIfCancelled();
-			string param = string.Format("thread={0}&block_no={1}", HttpUtility.UrlEncode(_contents.ThreadId), _contents.BlockNo);
-			base.HttpGetResponse(_userInfo.Url.GetPostKey, _userInfo.Url.GetPostKeyReferer, param);
+			Dictionary<string, string> param = new Dictionary<string, string>();
+			param.Add("thread", _contents.ThreadId);
+			param.Add("block_no", _contents.BlockNo.ToString());
+			base.HttpGetResponse(_userInfo.Url.GetPostKey, _userInfo.Url.GetPostKeyReferer, HttpHelper.CreateUrlValues(param, Encoding.UTF8));
 			Dictionary<string, string> values = HttpHelper.ParseUrlValues(GetResponseText().ToString(), Encoding.UTF8);
-			_response.Close();
 			string value;
 			_contents.PostKey = values.TryGetValue("postkey", out value) ? value : "";
 			_contents.UserId = NicoUserInfo.GetUserId(_response.Headers);

@@ -146,10 +146,6 @@ namespace WebServiceClient.NicoVideo {
         }
 
         protected string TagSearch(string url) {
-            // The previous page's response is done with; closing it frees the connection.
-            if (_response != null) {
-                _response.Close();
-            }
             HttpGetResponse(url, _userInfo.Url.TagSearchReferer);
             string html = GetResponseText().ToString();
             // An empty page body is treated as an expired or invalid session rather than as an
