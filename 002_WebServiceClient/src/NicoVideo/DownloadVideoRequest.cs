@@ -165,7 +165,7 @@ namespace WebServiceClient.NicoVideo
 				_formatAnalyzer.Analysis(ref head, analyzedSize, 0L);
 				_contents.FullPath = _contents.GetPath(_formatAnalyzer.Extension.TrimStart('.'));
 				
-				BeginInvoke(_invoker, _downloadVideoBegin, this, new DownloadVideoBeginEventArgs(new DownloadVideoResponse(this, _response, _contents), _contents));
+				EventInvoke(_invoker, _downloadVideoBegin, this, new DownloadVideoBeginEventArgs(new DownloadVideoResponse(this, _response, _contents), _contents));
 				RaiseExceptionIfCancelled();
 				
 				using (FileStream writeStream = new FileStream(_contents.TempPath, _start > 0L ? FileMode.Open : FileMode.Create, FileAccess.Write)) {
@@ -198,7 +198,7 @@ namespace WebServiceClient.NicoVideo
 		{
 			if (object.ReferenceEquals(this, request)) {
 				_contents.SetProgress(download, milliseconds);
-				ProgressInvoke(_invoker, _downloadVideoProgress, this, new DownloadVideoProgressEventArgs(new DownloadVideoResponse(this, _response, _contents), _contents));
+				EventInvoke(_invoker, _downloadVideoProgress, this, new DownloadVideoProgressEventArgs(new DownloadVideoResponse(this, _response, _contents), _contents));
 			}
 			else {
 				base.OnAsyncProgress(request, download, milliseconds);
@@ -211,7 +211,7 @@ namespace WebServiceClient.NicoVideo
 				lock (_syncTask) {
 					CloseResponse();
 					DownloadVideoCompletedEventArgs e = new DownloadVideoCompletedEventArgs(new DownloadVideoResponse(this, _response, _contents), _contents);
-					CompletedInvoke(_invoker, _downloadVideoCompleted, this, e);
+					EventInvoke(_invoker, _downloadVideoCompleted, this, e);
 					_downloadVideoBegin = null;
 					_downloadVideoProgress = null;
 					_downloadVideoCompleted = null;
@@ -220,42 +220,6 @@ namespace WebServiceClient.NicoVideo
 			}
 			else {
 				base.OnAsyncCompleted(request, response, args);
-			}
-		}
-		
-		protected static void BeginInvoke(ISynchronizeInvoke invoker, NicoServiceClient.DownloadVideoBeginDelegate callback, NicoHttpRequest sender, DownloadVideoBeginEventArgs args)
-		{
-			if (callback != null) {
-				if (invoker != null && invoker.InvokeRequired) {
-					invoker.Invoke(new InvokeDelegate(() => callback(sender, args)), null);
-				}
-				else {
-					callback(sender, args);
-				}
-			}
-		}
-		
-		protected static void ProgressInvoke(ISynchronizeInvoke invoker, NicoServiceClient.DownloadVideoProgressDelegate callback, NicoHttpRequest sender, DownloadVideoProgressEventArgs args)
-		{
-			if (callback != null) {
-				if (invoker != null && invoker.InvokeRequired) {
-					invoker.Invoke(new InvokeDelegate(() => callback(sender, args)), null);
-				}
-				else {
-					callback(sender, args);
-				}
-			}
-		}
-		
-		protected static void CompletedInvoke(ISynchronizeInvoke invoker, NicoServiceClient.DownloadVideoCompletedDelegate callback, NicoHttpRequest sender, DownloadVideoCompletedEventArgs args)
-		{
-			if (callback != null) {
-				if (invoker != null && invoker.InvokeRequired) {
-					invoker.Invoke(new InvokeDelegate(() => callback(sender, args)), null);
-				}
-				else {
-					callback(sender, args);
-				}
 			}
 		}
 		

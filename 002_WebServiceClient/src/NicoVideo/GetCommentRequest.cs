@@ -176,7 +176,7 @@ namespace WebServiceClient.NicoVideo
 			string xml = GetResponseText().ToString();
 			RaiseExceptionIfCancelled();
 			_contents.Thread = new NicoThread(xml, _contents.ThreadId, _contents.OptionalId, _contents.NicoScriptId);
-			ProgressInvoke(_invoker, _getCommentProgress, this, new GetCommentProgressEventArgs(new GetCommentResponse(this, _response, _contents), _contents));
+			EventInvoke(_invoker, _getCommentProgress, this, new GetCommentProgressEventArgs(new GetCommentResponse(this, _response, _contents), _contents));
 		}
 		
 		protected override void OnAsyncCompleted(AsyncWebRequest request, WebResponse response, EventArgs args)
@@ -185,7 +185,7 @@ namespace WebServiceClient.NicoVideo
 				lock (_syncTask) {
 					CloseResponse();
 					GetCommentCompletedEventArgs e = new GetCommentCompletedEventArgs(new GetCommentResponse(this, _response, _contents), _contents);
-					CompletedInvoke(_invoker, _getCommentCompleted, this, e);
+					EventInvoke(_invoker, _getCommentCompleted, this, e);
 					_getCommentCompleted = null;
 					_getCommentProgress = null;
 					base.OnAsyncCompleted(this, _response, e);
@@ -193,30 +193,6 @@ namespace WebServiceClient.NicoVideo
 			}
 			else {
 				base.OnAsyncCompleted(request, response, args);
-			}
-		}
-		
-		protected static void ProgressInvoke(ISynchronizeInvoke invoker, NicoServiceClient.GetCommentProgressDelegate callback, NicoHttpRequest sender, GetCommentProgressEventArgs args)
-		{
-			if (callback != null) {
-				if (invoker != null && invoker.InvokeRequired) {
-					invoker.Invoke(new InvokeDelegate(() => callback(sender, args)), null);
-				}
-				else {
-					callback(sender, args);
-				}
-			}
-		}
-		
-		protected static void CompletedInvoke(ISynchronizeInvoke invoker, NicoServiceClient.GetCommentCompletedDelegate callback, NicoHttpRequest sender, GetCommentCompletedEventArgs args)
-		{
-			if (callback != null) {
-				if (invoker != null && invoker.InvokeRequired) {
-					invoker.Invoke(new InvokeDelegate(() => callback(sender, args)), null);
-				}
-				else {
-					callback(sender, args);
-				}
 			}
 		}
 		
