@@ -133,7 +133,7 @@ namespace WebServiceClient
                 // With REGISTRATIONKEEPSALIVE the ROT holds a strong reference. The object stays
                 // alive in the table until Dispose revokes the cookie.
                 int cookie = rot_Table.Register(
-                        1, // ROTFLAGS_REGISTRATIONKEEPSALIVE (ComTypes.ROTFLAGS is missing from Mono's library)
+                        (int)System.Runtime.InteropServices.ComTypes.ROTFLAGS.ROTFLAGS_REGISTRATIONKEEPSALIVE,
                         activeX,
                         monikerForROT);
                 rot = new ROTHelper(cookie);

@@ -79,15 +79,17 @@ namespace WebServiceClient.Tests
 			Assert.True(comments[3].Anonymous);
 			Assert.Equal(400, comments[4].Position / 10);
 			Assert.Equal(TimeHelper.UnixtimeToLocaltime(1200000060), reloaded.GetFirstDate());
+			Assert.Equal(TimeHelper.UnixtimeToLocaltime(1200000300), reloaded.GetLastDate(0));
 
 			// A reload merged into itself adds nothing.
 			Assert.Equal(0, reloaded.Merge(new NicoThread(path, new UTF8Encoding(false))));
 		}
 
 		[Fact]
-		public void FirstDateOfAThreadWithoutCommentsIsMinValue()
+		public void DatesOfAThreadWithoutCommentsAreMinValue()
 		{
 			Assert.Equal(DateTime.MinValue, new NicoThread(Packet()).GetFirstDate());
+			Assert.Equal(DateTime.MinValue, new NicoThread(Packet()).GetLastDate(0));
 		}
 
 		[Fact]

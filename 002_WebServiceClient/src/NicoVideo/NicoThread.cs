@@ -316,27 +316,31 @@ namespace WebServiceClient.NicoVideo
 		/// <returns></returns>
 		public DateTime GetLastDate(int resFrom)
 		{
-			DateTime date = DateTime.MaxValue;
+			DateTime date = DateTime.MinValue;
 			int maxComments = this.GetMaxComments();
+			if (maxComments == 0)
+			{
+				return date;
+			}
 
 			if (this._fork != null && this._fork.Comments.Count >= maxComments)
 			{
-				date = date <= this._fork.Comments.FirstComment.Date ? date : this._fork.Comments.FirstComment.Date;
+				date = date >= this._fork.Comments.LastComment.Date ? date : this._fork.Comments.LastComment.Date;
 			}
 
 			if (this._comment != null && this._comment.Comments.Count >= maxComments)
 			{
-				date = date <= this._comment.Comments.FirstComment.Date ? date : this._comment.Comments.FirstComment.Date;
+				date = date >= this._comment.Comments.LastComment.Date ? date : this._comment.Comments.LastComment.Date;
 			}
 
 			if (this._optional != null && this._optional.Comments.Count >= maxComments)
 			{
-				date = date <= this._optional.Comments.FirstComment.Date ? date : this._optional.Comments.FirstComment.Date;
+				date = date >= this._optional.Comments.LastComment.Date ? date : this._optional.Comments.LastComment.Date;
 			}
 
 			if (this._nicos != null && this._nicos.Comments.Count >= maxComments)
 			{
-				date = date <= this._nicos.Comments.FirstComment.Date ? date : this._nicos.Comments.FirstComment.Date;
+				date = date >= this._nicos.Comments.LastComment.Date ? date : this._nicos.Comments.LastComment.Date;
 			}
 
 			return date;
