@@ -134,6 +134,8 @@ namespace WebServiceClient {
 						_response = null;
 					}
 					if (_cancelHandle != null) {
+						// Releases a worker still waiting for its completion (BeginThread).
+						_cancelHandle.Set();
 						_cancelHandle.Close();
 						_cancelHandle = null;
 					}
@@ -144,7 +146,11 @@ namespace WebServiceClient {
 					_formatAnalyzer = null;
 					AsyncBegin = null;
 					AsyncResponse = null;
-					AsyncCompleted = null;
+					// A request disposed while it completes (by its completed handler, say) still
+					// reports its completion to the client that queued it.
+					if (!_completed) {
+						AsyncCompleted = null;
+					}
 					_isDisposed = true;
 					GC.SuppressFinalize(this);
 				}
@@ -297,8 +303,10 @@ namespace WebServiceClient {
 				}
 			} finally {
 				// Set in finally so the waiting worker thread is released even when the completed
-				// handler and the exception report both throw.
-				_cancelHandle.Set();
+				// handler and the exception report both throw; a handler may have disposed the request.
+				if (_cancelHandle != null) {
+					_cancelHandle.Set();
+				}
 			}
 		}
 		
@@ -346,12 +354,13 @@ namespace WebServiceClient {
 		
 		protected virtual void OnTaskException(AsyncWebRequest request, AsyncWebExceptionEventArgs args) {
 			// After a cancel, errors are not reported and the completed handler is not raised from
-			// here.
+			// here. A failure of the worker completes through EndThread, so the completed handler
+			// is raised from here only when completion itself failed.
 			if (!_cancelled) {
 				if (TaskException != null) {
 					TaskException(this, args);
 				}
-				if (AsyncCompleted != null) {
+				if (_completed && AsyncCompleted != null) {
 					AsyncCompleted(request, null, null);
 				}
 			}
@@ -529,13 +538,31 @@ namespace WebServiceClient {
 		protected static void EventInvoke(ISynchronizeInvoke invoker, Delegate callback, AsyncWebRequest sender, EventArgs args) {
 			if (callback != null) {
 				if (invoker != null && invoker.InvokeRequired) {
-					invoker.Invoke(callback, new object[] { sender, args });
+					InvokerInvoke(invoker, callback, new object[] { sender, args });
 				} else {
 					try {
 						callback.DynamicInvoke(sender, args);
 					} catch (TargetInvocationException ex) {
 						ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
 					}
+				}
+			}
+		}
+		
+		/// <summary>
+		/// Invoker のスレッドで呼び出し、終わるまで待機します。完了の処理が持つ共有のロックは待機の間だけ
+		/// 離すので、そのスレッドで Cancel や Dispose を呼んでも互いに待ち続けることはありません。
+		/// </summary>
+		protected static object InvokerInvoke(ISynchronizeInvoke invoker, Delegate method, object[] args) {
+			bool locked = Monitor.IsEntered(_syncTask);
+			if (locked) {
+				Monitor.Exit(_syncTask);
+			}
+			try {
+				return invoker.Invoke(method, args);
+			} finally {
+				if (locked) {
+					Monitor.Enter(_syncTask);
 				}
 			}
 		}

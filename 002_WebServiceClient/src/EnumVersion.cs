@@ -23,16 +23,18 @@ namespace WebServiceClient
         }
 
         /// <summary>
-        /// Equality compares version numbers, not references.
+        /// Equality compares version numbers, not references; null equals only null.
         /// </summary>
         public static bool operator == (EnumVersion a, EnumVersion b)
         {
+            if ((object)a == null || (object)b == null)
+                return (object)a == (object)b;
             return a._version == b._version;
         }
 
         public static bool operator != (EnumVersion a, EnumVersion b)
         {
-            return ! (a._version == b._version);
+            return ! (a == b);
         }
 
         public void Increment()
@@ -53,7 +55,7 @@ namespace WebServiceClient
 
         public override bool Equals(object obj)
         {
-            return _version == (obj as EnumVersion)._version;
+            return obj is EnumVersion && _version == ((EnumVersion)obj)._version;
         }
 
     }

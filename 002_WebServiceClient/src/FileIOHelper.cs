@@ -120,12 +120,13 @@ namespace WebServiceClient
 				mode.EnumConvert(),
 				options.EnumConvert(),
 				IntPtr.Zero);
-			// Zero or a negative size falls back to the FileStream default buffer instead of
-			// throwing.
+			// Zero or a negative size falls back to the FileStream default buffer (4096) instead of
+			// throwing. A handle opened with FileOptions.Asynchronous needs an asynchronous stream.
+			bool isAsync = (options & FileOptions.Asynchronous) != 0;
 			if (bufferSize > 0)
-				return new FileStream(handle, access, bufferSize);
+				return new FileStream(handle, access, bufferSize, isAsync);
 			else
-				return new FileStream(handle, access);
+				return new FileStream(handle, access, 4096, isAsync);
 		}
 
 		/// <summary>
@@ -134,7 +135,8 @@ namespace WebServiceClient
 		/// </summary>
 		public static void DeleteNtfsStream(string path)
 		{
-			NativeMethods.DeleteFile(@"\\?\" + path);
+			if (!NativeMethods.DeleteFile(@"\\?\" + path))
+				throw new System.ComponentModel.Win32Exception(Marshal.GetLastWin32Error());
 		}
 	}
 }

@@ -34,13 +34,12 @@ namespace WebServiceClient
 				if (kvp.Length < 2)
 				{
 					// A pair with no '=' becomes a key with an empty value.
-					values.Add(System.Web.HttpUtility.UrlDecode(kvp[0], encoding), "");
+					values[System.Web.HttpUtility.UrlDecode(kvp[0], encoding)] = "";
 				}
 				else
 				{
-					// Dictionary.Add throws on a duplicate key, so a repeated name in the query
-					// makes parsing fail.
-					values.Add(System.Web.HttpUtility.UrlDecode(kvp[0], encoding), System.Web.HttpUtility.UrlDecode(kvp[1], encoding));
+					// A repeated name keeps its last value.
+					values[System.Web.HttpUtility.UrlDecode(kvp[0], encoding)] = System.Web.HttpUtility.UrlDecode(kvp[1], encoding);
 				}
 			}
 			return values;

@@ -71,8 +71,8 @@ namespace WebServiceClient {
       return dest;
     }
     /// <summary>
-    /// Accepts names in single or double quotes or unquoted; an unquoted name ends at the colon and
-    /// keeps any trailing spaces.
+    /// Accepts names in single or double quotes or unquoted; a quoted name ends at its closing quote
+    /// and may hold a colon, an unquoted name ends at the colon and keeps any trailing spaces.
     /// </summary>
     private static string PaeseJsonFieldName(char[] json, ref int pos) {
       string name = "";
@@ -82,7 +82,7 @@ namespace WebServiceClient {
       }
       int first = pos;
       while (pos < json.Length) {
-        if (json[pos] == ':' || json[pos] == qot) {
+        if ((json[pos] == ':' && qot == '\0') || json[pos] == qot) {
           char[] temp = new char[pos - first];
           Array.Copy(json, first, temp, 0, pos - first);
           name = new string(temp);

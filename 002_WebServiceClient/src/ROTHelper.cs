@@ -192,7 +192,8 @@ namespace WebServiceClient
                 {
                     string name;
                     monikers[0].GetDisplayName(bindCtx, null, out name);
-                    if (name.IndexOf(classId) != -1)
+                    // RegisterObject names the entry by the ProgID, so either name matches.
+                    if (name.IndexOf(classId) != -1 || name.IndexOf(progId) != -1)
                     {
                         object activeObject;
                         runningTable.GetObject(monikers[0], out activeObject);
@@ -200,6 +201,7 @@ namespace WebServiceClient
                         // The first matching entry wins.
                         return activeObject;
                     }
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(monikers[0]);
                 }
 
                 // No running entry matched.

@@ -430,7 +430,7 @@ namespace WebServiceClient
 		}
 
 		/// <summary>
-		/// 要求の完了でキューから外し、次の要求を開始します。エラーの後は 2 回呼ばれるので、2 回目は何もしません。
+		/// 要求の完了でキューから外し、次の要求を開始します。キューにない要求では何もしません。
 		/// 要求はここで破棄しません (呼び出し元がこの後も要求を使うため)。
 		/// </summary>
 		private void AsyncCompletedHandler(AsyncWebRequest request, WebResponse response, EventArgs args)

@@ -288,16 +288,15 @@ protected Collections.OrderedDictionary<string,string> _param;
 public ContentDisposition(string contentDisposition) {
   // The dictionary is created before the empty-input check, so Count, Contains and Filename still
   // work on an instance built from null or "".
-  _param = new Collections.OrderedDictionary<string,string>();
+  _param = new Collections.OrderedDictionary<string,string>(StringComparer.OrdinalIgnoreCase);
   // Null and empty input both give an empty Type and no parameters, so Filename then returns "".
   if (string.IsNullOrEmpty(contentDisposition)) {
     _type = "";
     return;
   }
-  // This is a plain split on ';' with no handling of quotes, so a quoted filename that contains
-  // ';' is cut into pieces. For example, "attachment; filename=\"a;b.flv\"" gives Type
-  // "attachment" and filename "\"a".
-  string[] parts = contentDisposition.Split(';');
+  // Splits on each ';' outside double quotes, so a quoted filename may contain ';'. For example,
+  // "attachment; filename=\"a;b.flv\"" gives Type "attachment" and filename "a;b.flv".
+  string[] parts = System.Text.RegularExpressions.Regex.Split(contentDisposition, ";(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
   // The first part is kept exactly as received, including any surrounding spaces. The property
   // reads it as the disposition type, although the field comment calls it Content-Type.
   _type = parts[0];
@@ -310,9 +309,9 @@ public ContentDisposition(string contentDisposition) {
     if (subparts.Length < 2)
       continue;
     // Keys are trimmed of whitespace only. Values have only spaces and double quotes stripped from
-    // both ends, so a value of "\"x.flv\"" is stored as x.flv. Keys keep their case, so the lookup
-    // of "filename" only matches a lowercase key. A repeated parameter name reaches Add a second
-    // time.
+    // both ends, so a value of "\"x.flv\"" is stored as x.flv. Keys keep their case but are
+    // compared ignoring it, so the lookup of "filename" matches "FileName" too. A repeated
+    // parameter name reaches Add a second time.
     _param.Add(subparts[0].Trim(),
         subparts[1].Trim(new char[]{' ', '"'}));
   }

@@ -169,7 +169,7 @@ namespace WebServiceClient.Tests
 			_client.TaskException += (s, e) => { Interlocked.Increment(ref errors); Assert.IsType<System.Net.WebException>(e.Error); };
 			_client.DownloadTextCompleted += (s, e) => finished();
 			_client.DownloadStreamCompleted += (s, e) => finished();
-			// The 404 fails first; its completion reaches the client twice (see AsyncWebRequest).
+			// The 404 fails first.
 			_client.DownloadTextAsync(_server.Url + "/missing", "", "", null);
 			for (int i = 0; i < 2; i++)
 			{
@@ -225,6 +225,40 @@ namespace WebServiceClient.Tests
 				_client.DownloadTextAsync(_server.Url + "/missing", "", "", null);
 				Assert.True(Wait(done));
 				Assert.Equal(invoker.ThreadId, errorThread);
+			}
+		}
+
+		[Fact]
+		public void FailedRequestReportsItsCompletionOnce()
+		{
+			int completions = 0;
+			SynchronizationContext.SetSynchronizationContext(null);
+			AsyncWebRequest.AsyncWebInfo info = new AsyncWebRequest.AsyncWebInfo();
+			info.SessionInfo = new SessionInfo();
+			info.FormatAnalyzer = new FormatAnalyzer();
+			info.AsyncCompleted = (request, response, args) => completions++;
+			using (HttpDownloadTextRequest request = new HttpDownloadTextRequest(info))
+			{
+				request.SetParam(_server.Url + "/missing", "", "");
+				request.GetResponse();
+				Assert.IsType<System.Net.WebException>(request.Error);
+			}
+			Assert.Equal(1, completions);
+		}
+
+		// The completed handler runs on the invoker's thread while the request completes.
+		[Fact]
+		public void Invoker_CompletedHandlerMayCancelAndDisposeTheRequest()
+		{
+			using (ThreadInvoker invoker = new ThreadInvoker())
+			{
+				_client.Invoker = invoker;
+				var done = new TaskCompletionSource<bool>();
+				_client.DownloadTextCompleted += (s, e) => { _client.CancelAll(); s.Dispose(); done.TrySetResult(true); };
+				_client.DownloadTextAsync(_server.Url + "/text", "", "", null);
+				Assert.True(Wait(done));
+				SpinWait.SpinUntil(() => _client.Requests == 0, 5000);
+				Assert.Equal(0, _client.Requests);
 			}
 		}
 
@@ -303,7 +337,7 @@ namespace WebServiceClient.Tests
 		}
 
 		/// <summary>An ISynchronizeInvoke that runs delegates on its own thread, like a form.</summary>
-		private sealed class ThreadInvoker : ISynchronizeInvoke, IDisposable
+		internal sealed class ThreadInvoker : ISynchronizeInvoke, IDisposable
 		{
 			private readonly System.Collections.Concurrent.BlockingCollection<Action> _queue = new System.Collections.Concurrent.BlockingCollection<Action>();
 			private readonly Thread _thread;

@@ -93,6 +93,42 @@ namespace WebServiceClient.Tests
 		}
 
 		[Fact]
+		public void SortingByDateKeepsCommentsYearsApartInOrder()
+		{
+			NicoThread thread = new NicoThread(Packet(
+				"<chat thread=\"1173108780\" no=\"1\" vpos=\"100\" date=\"1300000000\" user_id=\"u1\">a</chat>",
+				"<chat thread=\"1173108780\" no=\"2\" vpos=\"200\" date=\"1200000000\" user_id=\"u2\">b</chat>",
+				"<chat thread=\"1173108780\" no=\"3\" vpos=\"300\" date=\"1250000000\" user_id=\"u3\">c</chat>"));
+			((INicoThread)thread).SortComment(NicoCommentSort.DateAsc);
+			Assert.Equal(new[] { 2, 3, 1 }, thread.CommentThread.Comments.Values.Select(c => c.No).ToArray());
+			((INicoThread)thread).SortComment(NicoCommentSort.DateDesc);
+			Assert.Equal(new[] { 1, 3, 2 }, thread.CommentThread.Comments.Values.Select(c => c.No).ToArray());
+		}
+
+		// The site's key=value replies (getflv, getthreadkey) may repeat a name or hold empty pairs.
+		[Fact]
+		public void QueryWithARepeatedNameOrEmptyPairsIsRead()
+		{
+			Dictionary<string, string> values = HttpHelper.ParseUrlValues("thread_id=1&&url=a%3Db&thread_id=2&", Encoding.UTF8);
+			Assert.Equal("2", values["thread_id"]);
+			Assert.Equal("a=b", values["url"]);
+		}
+
+		[Fact]
+		public void VersionsCompareWithNullAndOtherTypes()
+		{
+			EnumVersion version = new EnumVersion();
+			EnumVersion copy = version.Copy();
+			Assert.True(version == copy);
+			version.Increment();
+			Assert.True(version != copy);
+			Assert.False(version == null);
+			Assert.True(version != null);
+			Assert.False(version.Equals(null));
+			Assert.False(version.Equals("0"));
+		}
+
+		[Fact]
 		public void RepeatedKeyIsRefused()
 		{
 			Assert.Equal("a.flv", new ContentDisposition("attachment; filename=\"a.flv\"").Filename);
@@ -124,18 +160,25 @@ namespace WebServiceClient.Tests
 			Assert.True(tree.Remove(4));
 			Assert.All(tree, pair => Assert.Equal("v" + pair.Key, pair.Value));
 			Assert.False(tree.ContainsValue("v4"));
+
+			// A loop that changes the tree may still break out.
+			foreach (KeyValuePair<int, string> pair in tree) { tree.Add(10, "v10"); break; }
+			foreach (int key in tree.Keys) { tree.Remove(10); break; }
+			foreach (string value in tree.Values) { tree.Add(11, "v11"); break; }
+			Assert.Equal(7, tree.Count);
 		}
 
 		[Fact]
 		public void JsonKeepsEscapedBackslashesAndNewlines()
 		{
 			Dictionary<string, object> json = (Dictionary<string, object>)JSON.Paese(
-				"{\"a\":\"x\\\\ny\",\"b\":\"p\\nq\",\"c\":\"r\ns\\/\",\"d\":\"\\u3042\\t\\\"\"}");
+				"{\"a\":\"x\\\\ny\",\"b\":\"p\\nq\",\"c\":\"r\ns\\/\",\"d\":\"\\u3042\\t\\\"\",\"e:f\":\"g\"}");
 
 			Assert.Equal("x\\ny", json["a"]);
 			Assert.Equal("p\nq", json["b"]);
 			Assert.Equal("r\ns/", json["c"]);
 			Assert.Equal("\u3042\t\"", json["d"]);
+			Assert.Equal("g", json["e:f"]);
 			Assert.Equal("a\nb", StringHelper.UnicodeUnescape("a\nb"));
 		}
 	}

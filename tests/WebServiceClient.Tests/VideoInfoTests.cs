@@ -45,11 +45,29 @@ namespace WebServiceClient.Tests
             return result;
         }
 
+        /// <summary>Like Await, with the completed handlers run on an invoker's thread, as the form does.</summary>
+        private T AwaitOnInvoker<T>(Func<Action<T>, int> start) where T : class
+        {
+            using (ClientTests.ThreadInvoker invoker = new ClientTests.ThreadInvoker())
+            {
+                _client.Invoker = invoker;
+                try
+                {
+                    return Await(start);
+                }
+                finally
+                {
+                    _client.Invoker = null;
+                }
+            }
+        }
+
+        // The completed handler disposes its request on the invoker's thread.
         private AllVideoInfoContents AllVideoInfo(string videoId)
         {
-            AllVideoInfoCompletedEventArgs e = Await<AllVideoInfoCompletedEventArgs>(done =>
+            AllVideoInfoCompletedEventArgs e = AwaitOnInvoker<AllVideoInfoCompletedEventArgs>(done =>
             {
-                _client.AllVideoInfoCompleted += (s, a) => { if (a.Contents.VideoId == videoId) done(a); };
+                _client.AllVideoInfoCompleted += (s, a) => { if (a.Contents.VideoId == videoId) { s.Dispose(); done(a); } };
                 return _client.AllVideoInfoAsync(videoId, null);
             });
             Assert.Null(e.Response.Error);
@@ -116,6 +134,16 @@ namespace WebServiceClient.Tests
             Assert.Equal("陰陽師の歌 テスト動画", e.Contents.Title);
             Assert.Equal(TimeSpan.FromSeconds(319), e.Contents.Length);
             Assert.True(e.Contents.Tags.Japan.ContainsKey("陰陽師"));
+
+            // No thread id at all asks by the video id too; the handler disposes its request on
+            // the invoker's thread.
+            e = AwaitOnInvoker<ThumbnailInfoCompletedEventArgs>(done =>
+            {
+                _client.ThumbnailInfoCompleted += (s, a) => { s.Dispose(); done(a); };
+                return _client.ThumbnailInfoAsync("sm9", null, null);
+            });
+            Assert.Null(e.Response.Error);
+            Assert.Equal("陰陽師の歌 テスト動画", e.Contents.Title);
         }
 
         [Fact]
@@ -160,9 +188,9 @@ namespace WebServiceClient.Tests
         [Fact]
         public void GetAdvertisementAsync()
         {
-            GetAdvertisementCompletedEventArgs e = Await<GetAdvertisementCompletedEventArgs>(done =>
+            GetAdvertisementCompletedEventArgs e = AwaitOnInvoker<GetAdvertisementCompletedEventArgs>(done =>
             {
-                _client.GetAdvertisementCompleted += (s, a) => done(a);
+                _client.GetAdvertisementCompleted += (s, a) => { s.Dispose(); done(a); };
                 return _client.GetAdvertisementAsync(new[] { "sm9", "sm200" }, "", null);
             });
             Assert.Null(e.Response.Error);

@@ -146,7 +146,12 @@ namespace WebServiceClient.Collections {
     [Obsolete("サポートされていない呼び出しです。", true)]
     object IDictionary.this[object key] {
       get {
-        return this._dictionary[this.ConvertToKeyType(key)];
+        // An absent key, or a key of another type, gives null as IDictionary requires.
+        TValue value;
+        if ((key != null && !(key is TKey)) || !this._dictionary.TryGetValue(this.ConvertToKeyType(key), out value)) {
+          return null;
+        }
+        return value;
       }
       [EditorBrowsable(EditorBrowsableState.Never)]
       set {

@@ -155,7 +155,10 @@ namespace WebServiceClient.Collections
 
             public void Dispose()
             {
-                Reset();
+                // Unlike Reset, disposal does not check the version, so a loop that changed the
+                // tree may still break out of its foreach.
+                this._stack = null;
+                this._current = null;
                 this._tree = null;
                 GC.SuppressFinalize(this);
             }
@@ -607,7 +610,7 @@ namespace WebServiceClient.Collections
                 System.Reflection.MethodBase method = frame.GetMethod();
                 System.Reflection.ParameterInfo[] param = method.GetParameters();
 
-                throw new ArgumentOutOfRangeException(param[0].Name);
+                throw new ArgumentOutOfRangeException(param[1].Name);
             }
             if (array.Length - index < _count) {
                 StackFrame frame = new StackFrame();
@@ -953,7 +956,9 @@ namespace WebServiceClient.Collections
 
         bool ICollection<KeyValuePair<TKey, TValue>>.Remove(KeyValuePair<TKey, TValue> item)
         {
-            // Removal by pair ignores the value and removes by key alone.
+            // Like Contains, a pair is removed only when its value is equal too.
+            if (!((ICollection<KeyValuePair<TKey, TValue>>)this).Contains(item))
+                return false;
             return Remove(item.Key);
         }
 
@@ -1169,7 +1174,8 @@ namespace WebServiceClient.Collections
 
                 public void Dispose()
                 {
-                    Reset();
+                    this._stack = null;
+                    this._current = null;
                     this._tree = null;
                     GC.SuppressFinalize(this);
                 }
@@ -1400,7 +1406,8 @@ namespace WebServiceClient.Collections
 
                 public void Dispose()
                 {
-                    Reset();
+                    this._stack = null;
+                    this._current = null;
                     this._tree = null;
                     GC.SuppressFinalize(this);
                 }

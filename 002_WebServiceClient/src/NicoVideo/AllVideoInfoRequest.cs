@@ -540,7 +540,7 @@ namespace WebServiceClient.NicoVideo
 		{
 			if (callback != null) {
 				if ((invoker != null) && (invoker.InvokeRequired)) {
-					invoker.Invoke(new InvokeDelegate(()=> { callback(sender, args); }), null);
+					InvokerInvoke(invoker, new InvokeDelegate(()=> { callback(sender, args); }), null);
 				}
 				else {
 					callback(sender, args);

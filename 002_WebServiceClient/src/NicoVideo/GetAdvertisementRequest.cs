@@ -269,7 +269,7 @@ namespace WebServiceClient.NicoVideo
 			{
 				if (invoker != null && invoker.InvokeRequired == true)
 				{
-					invoker.Invoke(new InvokeDelegate(delegate() { callback(sender, args); }), null);
+					InvokerInvoke(invoker, new InvokeDelegate(delegate() { callback(sender, args); }), null);
 				}
 				else
 				{

@@ -105,7 +105,7 @@ namespace WebServiceClient.NicoVideo {
     protected static void CompletedInvoke(ISynchronizeInvoke invoker, NicoServiceClient.GetSponsorCompletedDelegate callback, NicoHttpRequest sender, GetSponsorCompletedEventArgs args) {
       if (callback != null) {
         if (invoker != null && invoker.InvokeRequired) {
-          invoker.Invoke(new InvokeDelegate(() => callback(sender, args)), null);
+          InvokerInvoke(invoker, new InvokeDelegate(() => callback(sender, args)), null);
         }
         else {
           callback(sender, args);

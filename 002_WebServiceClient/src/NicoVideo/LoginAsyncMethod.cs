@@ -111,7 +111,7 @@ namespace WebServiceClient.NicoVideo {
         if (!(invoker != null && invoker.InvokeRequired)) {
           callback(sender, args);
         } else {
-          invoker.Invoke(new AsyncWebRequest.InvokeDelegate(() => callback(sender, args)), null);
+          InvokerInvoke(invoker, new AsyncWebRequest.InvokeDelegate(() => callback(sender, args)), null);
         }
       }
     }

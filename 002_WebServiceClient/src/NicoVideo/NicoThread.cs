@@ -550,7 +550,7 @@ namespace WebServiceClient.NicoVideo
 
 				for (; i < buttons.Length; i++)
 				{
-					if (buttons[i].ThreadId != threadId)
+					if (this._comment == null || buttons[i].ThreadId != threadId)
 					{
 						break;
 					}
@@ -560,7 +560,7 @@ namespace WebServiceClient.NicoVideo
 
 				for (; i < buttons.Length; i++)
 				{
-					if (buttons[i].ThreadId != optionalId)
+					if (this._optional == null || buttons[i].ThreadId != optionalId)
 					{
 						break;
 					}
@@ -570,7 +570,7 @@ namespace WebServiceClient.NicoVideo
 
 				for (; i < buttons.Length; i++)
 				{
-					if (buttons[i].ThreadId != nicosId)
+					if (this._nicos == null || buttons[i].ThreadId != nicosId)
 					{
 						break;
 					}
@@ -880,12 +880,11 @@ namespace WebServiceClient.NicoVideo
 					compare = (x, y) => y.Value.Position - x.Value.Position;
 					break;
                 case NicoCommentSort.DateAsc:
-                    // The time difference is truncated to whole milliseconds and cast to int. Only
-                    // its sign matters to the sort.
-                    compare = (x, y) => (int)x.Value.Date.Subtract(y.Value.Date).TotalMilliseconds;
+                    // CompareTo gives the sign however far apart the dates are.
+                    compare = (x, y) => x.Value.Date.CompareTo(y.Value.Date);
                     break;
                 case NicoCommentSort.DateDesc:
-                    compare = (x, y) => (int)y.Value.Date.Subtract(x.Value.Date).TotalMilliseconds;
+                    compare = (x, y) => y.Value.Date.CompareTo(x.Value.Date);
                     break;
 			}
 

@@ -178,7 +178,7 @@ namespace WebServiceClient.NicoVideo {
         protected static void ProgressInvoke(ISynchronizeInvoke invoker, NicoServiceClient.TagSearchProgressDelegate callback, NicoHttpRequest sender, TagSearchProgressEventArgs args) {
             if (callback != null) {
                 if (invoker != null && invoker.InvokeRequired) {
-                    invoker.Invoke((AsyncWebRequest.InvokeDelegate)delegate() { callback(sender, args); }, null);
+                    InvokerInvoke(invoker, (AsyncWebRequest.InvokeDelegate)delegate() { callback(sender, args); }, null);
                 }
                 else {
                     callback(sender, args);
@@ -189,7 +189,7 @@ namespace WebServiceClient.NicoVideo {
         protected static void CompletedInvoke(ISynchronizeInvoke invoker, NicoServiceClient.TagSearchCompletedDelegate callback, NicoHttpRequest sender, TagSearchCompletedEventArgs args) {
             if (callback != null) {
                 if (invoker != null && invoker.InvokeRequired) {
-                    invoker.Invoke((AsyncWebRequest.InvokeDelegate)delegate() { callback(sender, args); }, null);
+                    InvokerInvoke(invoker, (AsyncWebRequest.InvokeDelegate)delegate() { callback(sender, args); }, null);
                 }
                 else {
                     callback(sender, args);

@@ -152,7 +152,7 @@ namespace WebServiceClient.NicoVideo
                 }
                 else
                 {
-                    invoker.Invoke(new AsyncWebRequest.InvokeDelegate(() => callback(sender, args)), null);
+                    InvokerInvoke(invoker, new AsyncWebRequest.InvokeDelegate(() => callback(sender, args)), null);
                 }
             }
         }

@@ -351,7 +351,7 @@ namespace WebServiceClient.NicoVideo {
                 // thread. The search does not continue while a handler runs.
                 if (invoker != null && invoker.InvokeRequired) {
                     // Synchronous
-                    invoker.Invoke((AsyncWebRequest.InvokeDelegate)delegate() { callback(sender, args); }, null);
+                    InvokerInvoke(invoker, (AsyncWebRequest.InvokeDelegate)delegate() { callback(sender, args); }, null);
                 }
                 else {
                     // Asynchronous
@@ -364,7 +364,7 @@ namespace WebServiceClient.NicoVideo {
             if (callback != null) {
                 if (invoker != null && invoker.InvokeRequired) {
                     // Synchronous
-                    invoker.Invoke((AsyncWebRequest.InvokeDelegate)delegate() { callback(sender, args); }, null);
+                    InvokerInvoke(invoker, (AsyncWebRequest.InvokeDelegate)delegate() { callback(sender, args); }, null);
                 }
                 else {
                     // Asynchronous

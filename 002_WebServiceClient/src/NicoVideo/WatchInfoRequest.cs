@@ -124,7 +124,7 @@ namespace WebServiceClient.NicoVideo
             {
                 if (invoker != null && invoker.InvokeRequired)
                 {
-                    invoker.Invoke(new InvokeDelegate(() => callback(sender, args)), null);
+                    InvokerInvoke(invoker, new InvokeDelegate(() => callback(sender, args)), null);
                 }
                 else
                 {

@@ -238,7 +238,7 @@ namespace WebServiceClient.NicoVideo
                 }
                 else
                 {
-                    invoker.Invoke(new AsyncWebRequest.InvokeDelegate(() => callback(sender, args)), null);
+                    InvokerInvoke(invoker, new AsyncWebRequest.InvokeDelegate(() => callback(sender, args)), null);
                 }
             }
         }
@@ -248,10 +248,10 @@ namespace WebServiceClient.NicoVideo
         {
             public InternalContents(string videoId, string threadId)
             {
-                // A null video id becomes empty; the thread id is kept as given, so null here
-                // skips the empty-id lookup branch.
+                // A null video id or thread id becomes empty, so a missing thread id is looked up
+                // or left to the video id.
                 _videoId = (videoId != null) ? videoId : "";
-                _threadId = threadId;
+                _threadId = (threadId != null) ? threadId : "";
             }
 
             public string RawData

@@ -48,7 +48,7 @@ namespace Win32Api
         TRACK_ONLINE_CACHE_ENTRY = 0x00000020,
 
         /// <summary>VARY(VARY もしくは PICS レーティング情報を持つ。)</summary>
-        STICKY_CACHE_ENTRY = 0x00000040,
+        STICKY_CACHE_ENTRY = 0x00000004,
 
         /// <summary>REDIR(リダイレクト情報を持つ)</summary>
         SPARSE_CACHE_ENTRY = 0x00010000,
@@ -60,7 +60,7 @@ namespace Win32Api
         URLHISTORY_CACHE_ENTRY = 0x00200000,
 
         /// <summary>
-        /// Default filter: the OR of six kinds, giving 0x00300071; EDITED and SPARSE entries are
+        /// Default filter: the OR of six kinds, giving 0x00300035; EDITED and SPARSE entries are
         /// left out.
         /// </summary>
         URLCACHE_FIND_DEFAULT_FILTER = NORMAL_CACHE_ENTRY
