@@ -232,6 +232,7 @@ namespace WebServiceClient.Tests
 		public void FailedRequestReportsItsCompletionOnce()
 		{
 			int completions = 0;
+			// As in VideoInfoTests.Await, the request runs without the test runner's context.
 			SynchronizationContext.SetSynchronizationContext(null);
 			AsyncWebRequest.AsyncWebInfo info = new AsyncWebRequest.AsyncWebInfo();
 			info.SessionInfo = new SessionInfo();

@@ -45,7 +45,7 @@ namespace WebServiceClient.Tests
             return result;
         }
 
-        /// <summary>Like Await, with the completed handlers run on an invoker's thread, as the form does.</summary>
+        /// <summary>Like Await, with an invoker set as the form sets one, so the completed handlers run on its thread.</summary>
         private T AwaitOnInvoker<T>(Func<Action<T>, int> start) where T : class
         {
             using (ClientTests.ThreadInvoker invoker = new ClientTests.ThreadInvoker())
