@@ -7,7 +7,7 @@ cd "$(dirname "$0")/.."
 dotnet build WebServiceClient.slnx -nologo -v q
 # Port 8889, so a test run's stand-in on 8888 is left alone.
 bash stubs/start-site.sh start 8889
-bash stubs/browser/build.sh 001_Test/bin/Debug/net48 >/dev/null
+bash stubs/browser/build.sh Test/bin/Debug/net48 >/dev/null
 if [ -z "${BROWSER_COOKIE_DIR:-}" ]; then
 	bash stubs/browser/make-cookies.sh /tmp/browser-cookies >/dev/null
 	export BROWSER_COOKIE_DIR=/tmp/browser-cookies/live
@@ -16,7 +16,7 @@ export http_proxy=http://127.0.0.1:8889 MONO_IOMAP=all
 # The stand-in is stopped when Test.exe ends.
 trap 'bash stubs/start-site.sh stop 8889' EXIT
 if [ -n "${DISPLAY:-}" ]; then
-	mono 001_Test/bin/Debug/net48/Test.exe
+	mono Test/bin/Debug/net48/Test.exe
 else
-	xvfb-run -a mono 001_Test/bin/Debug/net48/Test.exe
+	xvfb-run -a mono Test/bin/Debug/net48/Test.exe
 fi
