@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 namespace WebServiceClient
 {
 	/// <summary>
-	/// <see cref="AsyncHttpClient"/> クラスによって配布されたイベント情報の基本クラスを扱います。
+	/// <see cref="AsyncWebClient"/> クラスによって配布されたイベント情報の基本クラスを扱います。
 	/// このクラスは抽象クラスです。
 	/// </summary>
 	[ComVisible(false)]

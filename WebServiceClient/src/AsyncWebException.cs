@@ -13,7 +13,7 @@ namespace WebServiceClient
     {
         private const string DefaultMessage = "Web API で例外が発生しました。";
 
-        public AsyncWebException() : base("Web API で例外が発生しました。")
+        public AsyncWebException() : base(DefaultMessage)
         {
         }
 
@@ -21,7 +21,7 @@ namespace WebServiceClient
         {
         }
 
-        public AsyncWebException(Exception innerException) : base("Web API で例外が発生しました。", innerException)
+        public AsyncWebException(Exception innerException) : base(DefaultMessage, innerException)
         {
         }
 

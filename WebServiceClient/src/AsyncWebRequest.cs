@@ -257,8 +257,7 @@ namespace WebServiceClient {
 		
 		internal virtual void BeginGetResponse() {
 			_asynchronous = true;
-			ThreadStartDelegate start = new ThreadStartDelegate(BeginThread);
-			start.BeginInvoke(null, null);
+			new ThreadStartDelegate(BeginThread).BeginInvoke(null, null);
 		}
 		
 		internal virtual bool WaitOne() {

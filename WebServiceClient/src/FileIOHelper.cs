@@ -77,12 +77,12 @@ namespace WebServiceClient
 		{
 			uint VolumeSerialNumber = 0;
 			uint MaximumComponentLength = 0;
-			uint status = 0;
+			uint fileSystemFlags = 0;
 			StringBuilder sbFileSystemName = new StringBuilder(256);
 			// Only the file system name is requested; the volume name buffer is null with size 0.
 			NativeMethods.GetVolumeInformation(driveLetter + ":\\",
 				null, 0,
-				out VolumeSerialNumber, out MaximumComponentLength, out status,
+				out VolumeSerialNumber, out MaximumComponentLength, out fileSystemFlags,
 				sbFileSystemName, sbFileSystemName.Capacity);
 			return sbFileSystemName.ToString();
 		}
