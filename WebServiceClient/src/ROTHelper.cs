@@ -20,7 +20,7 @@ namespace WebServiceClient
         /// </summary>
         private int _handle;
 
-        #region CoCreateInstance
+        #region ole32
 
         [DllImport("ole32.dll", EntryPoint = "CreateBindCtx")]
         private static extern int CreateBindCtx(uint reserved, out System.Runtime.InteropServices.ComTypes.IBindCtx ppbc);
@@ -65,7 +65,7 @@ namespace WebServiceClient
             // is called.
             if (!_isDisposed)
             {
-                bool success = this.ReleaseHandle();
+                this.ReleaseHandle();
                 _isDisposed = true;
             }
         }
@@ -116,7 +116,7 @@ namespace WebServiceClient
             Guid classId = System.Runtime.InteropServices.Marshal.GenerateGuidForType(activeX.GetType());
 
             System.Runtime.InteropServices.ComTypes.IBindCtx bindCtx = null;
-            System.Runtime.InteropServices.ComTypes.IRunningObjectTable rot_Table = null;
+            System.Runtime.InteropServices.ComTypes.IRunningObjectTable runningTable = null;
             System.Runtime.InteropServices.ComTypes.IMoniker monikerForROT = null;
 
             // Marks the following try/finally as a constrained execution region, so the finally
@@ -126,13 +126,13 @@ namespace WebServiceClient
             try
             {
                 CreateBindCtx(0, out bindCtx);
-                bindCtx.GetRunningObjectTable(out rot_Table);
+                bindCtx.GetRunningObjectTable(out runningTable);
                 // Item moniker with "!" as delimiter. Its display name is the delimiter followed
                 // by the item, which is what GetActiveObject searches.
-                CreateItemMoniker("!", (progId), out monikerForROT);
+                CreateItemMoniker("!", progId, out monikerForROT);
                 // With REGISTRATIONKEEPSALIVE the ROT holds a strong reference. The object stays
                 // alive in the table until Dispose revokes the cookie.
-                int cookie = rot_Table.Register(
+                int cookie = runningTable.Register(
                         (int)System.Runtime.InteropServices.ComTypes.ROTFLAGS.ROTFLAGS_REGISTRATIONKEEPSALIVE,
                         activeX,
                         monikerForROT);
@@ -143,7 +143,7 @@ namespace WebServiceClient
                 // The temporary COM references are released whether or not registration succeeded.
                 // Only the cookie outlives this call.
                 System.Runtime.InteropServices.Marshal.ReleaseComObject(bindCtx);
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(rot_Table);
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(runningTable);
                 System.Runtime.InteropServices.Marshal.ReleaseComObject(monikerForROT);
             }
 
@@ -158,7 +158,7 @@ namespace WebServiceClient
         public static Object GetActiveObject(Type type)
         {
             // Uses the type's ProgIdAttribute, or an empty string if it has none.
-            string progId = GetProgIdAttribute(type);
+            string progId = GetProgId(type);
             return GetActiveObject(progId);
         }
 
@@ -188,7 +188,7 @@ namespace WebServiceClient
                 monikerTable.Reset();
                 // Next returns 0 (S_OK) only while it has fetched the one moniker requested; any
                 // other value ends the loop.
-                while (monikerTable.Next(1, monikers, IntPtr.Zero) == 0)
+                while (monikerTable.Next(1, monikers, IntPtr.Zero) == Win32Api.HRESULT.S_OK)
                 {
                     string name;
                     monikers[0].GetDisplayName(bindCtx, null, out name);
@@ -216,7 +216,7 @@ namespace WebServiceClient
 
         }
 
-        private static string GetProgIdAttribute(Type type)
+        private static string GetProgId(Type type)
         {
 
             string progId = "";
@@ -262,20 +262,20 @@ namespace WebServiceClient
         private bool ReleaseHandle()
         {
             System.Runtime.InteropServices.ComTypes.IBindCtx bindCtx = null;
-            System.Runtime.InteropServices.ComTypes.IRunningObjectTable rot_Table = null;
+            System.Runtime.InteropServices.ComTypes.IRunningObjectTable runningTable = null;
 
             try
             {
                 CreateBindCtx(0, out bindCtx);
-                bindCtx.GetRunningObjectTable(out rot_Table);
+                bindCtx.GetRunningObjectTable(out runningTable);
                 // Removes the ROT entry and, with it, the keep-alive reference taken at
                 // registration.
-                rot_Table.Revoke(_handle);
+                runningTable.Revoke(_handle);
             }
             finally
             {
                 System.Runtime.InteropServices.Marshal.ReleaseComObject(bindCtx);
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(rot_Table);
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(runningTable);
             }
 
             return true;

@@ -66,9 +66,9 @@ namespace WebServiceClient {
 			var sb = new StringBuilder();
 			for (var match = regex.Match(source); match.Success; match = match.NextMatch()) {
 				if (match.Length > 1) {
-					var hex = match.Groups[0].Value.Replace(@"\\", "");
+					var octal = match.Groups[0].Value.Replace(@"\\", "");
 					// Three octal digits above 377 overflow a byte and make Convert.ToByte throw.
-					sb.Append(Encoding.Unicode.GetString(new byte[2] { Convert.ToByte(hex, 8), 0 }));
+					sb.Append(Encoding.Unicode.GetString(new byte[2] { Convert.ToByte(octal, 8), 0 }));
 				}
 				else {
 					sb.Append(match.Groups[0].Value);

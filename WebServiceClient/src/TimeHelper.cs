@@ -19,8 +19,7 @@ namespace WebServiceClient
 			// Milliseconds mode takes the value as milliseconds since the epoch; 1500 gives 1.5
 			// seconds past it.
 			dt = (isMilliseconds == false ? dt.AddSeconds(unixTime) : dt.AddMilliseconds(unixTime));
-			dt = TimeZone.CurrentTimeZone.ToLocalTime(dt);
-			return dt;
+			return TimeZone.CurrentTimeZone.ToLocalTime(dt);
 		}
 
 		public static Int64 LocaltimeToUnixtime(DateTime localTime)
@@ -34,7 +33,7 @@ namespace WebServiceClient
 			Int64 t = dt.ToFileTimeUtc();
 			// FILETIME ticks are 100 ns, so dividing by 10,000,000 gives whole seconds; integer
 			// division drops any fraction.
-			Int64 ut = (localTime.ToFileTime() - t) / 10000000L;
+			Int64 ut = (localTime.ToFileTime() - t) / TimeSpan.TicksPerSecond;
 			// Milliseconds are added back from the DateTime, because the seconds value above has
 			// already lost them.
 			return (isMilliseconds == false ? ut : ut * 1000L + localTime.Millisecond);
