@@ -148,7 +148,7 @@ namespace WebServiceClient.NicoVideo
 		{
 			get
 			{
-				return 17;
+				return (int)NicoRequestType.GetAdvertisement;
 			}
 		}
 
@@ -192,7 +192,7 @@ namespace WebServiceClient.NicoVideo
 			{
 				throw new InvalidOperationException();
 			}
-			return new GetAdvertisementResponse(this, this._response, this._contents); ;
+			return new GetAdvertisementResponse(this, this._response, this._contents);
 		}
 
 		#endregion
@@ -316,7 +316,7 @@ namespace WebServiceClient.NicoVideo
 		{
 			get
 			{
-				return (GetAdvertisementContents)_contents;
+				return _contents;
 			}
 		}
 

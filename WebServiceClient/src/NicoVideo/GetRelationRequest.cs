@@ -30,16 +30,10 @@ namespace WebServiceClient.NicoVideo
             {
                 return;
             }
-            object syncTask;
-            Monitor.Enter(syncTask = AsyncWebRequest._syncTask);
-            try
+            lock (AsyncWebRequest._syncTask)
             {
                 _contents = null;
                 base.Dispose();
-            }
-            finally
-            {
-                Monitor.Exit(syncTask);
             }
         }
 
@@ -104,9 +98,9 @@ namespace WebServiceClient.NicoVideo
                 RaiseExceptionIfCancelled();
                 this.GetRelation();
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                throw new GetRelationException(exception1);
+                throw new GetRelationException(exception);
             }
         }
 
@@ -141,20 +135,13 @@ namespace WebServiceClient.NicoVideo
         {
             if (request == this)
             {
-                object syncTask;
-                Monitor.Enter(syncTask = AsyncWebRequest._syncTask);
-                try
+                lock (AsyncWebRequest._syncTask)
                 {
                     base.CloseResponse();
                     GetRelationCompletedEventArgs e = new GetRelationCompletedEventArgs(new GetRelationResponse(this, _response, _contents), _contents);
-                    args = e;
                     GetRelationRequest.CompletedInvoke(_invoker, this._getRelationCompleted, this, e);
                     this._getRelationCompleted = null;
-                    base.OnAsyncCompleted(this, _response, args);
-                }
-                finally
-                {
-                    Monitor.Exit(syncTask);
+                    base.OnAsyncCompleted(this, _response, e);
                 }
             }
             else

@@ -91,10 +91,9 @@ namespace WebServiceClient.NicoVideo {
         lock (_syncTask) {
           CloseResponse();
           GetSponsorCompletedEventArgs e = new GetSponsorCompletedEventArgs(new GetSponsorResponse(this, _response, _contents), _contents);
-          args = e;
           CompletedInvoke(_invoker, _getSponsorCompleted, this, e);
           _getSponsorCompleted = null;
-          base.OnAsyncCompleted(this, _response, args);
+          base.OnAsyncCompleted(this, _response, e);
         }
       }
       else {

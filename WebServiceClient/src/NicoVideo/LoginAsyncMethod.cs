@@ -95,11 +95,10 @@ namespace WebServiceClient.NicoVideo {
         lock (AsyncWebRequest._syncTask) {
           base.CloseResponse();
           LoginCompletedEventArgs e = new LoginCompletedEventArgs(new LoginResponse(this, _response, _contents), _contents);
-          args = e;
           LoginRequest.CompletedInvoke(_invoker, _loginCompleted, this, e);
           // Cleared so a second completion does not notify the subscribers again.
           _loginCompleted = null;
-          base.OnAsyncCompleted(this, _response, args);
+          base.OnAsyncCompleted(this, _response, e);
         }
       } else {
         base.OnAsyncCompleted(request, response, args);

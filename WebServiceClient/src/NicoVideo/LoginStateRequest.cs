@@ -104,11 +104,10 @@ namespace WebServiceClient.NicoVideo {
         lock (AsyncWebRequest._syncTask) {
           base.CloseResponse();
           LoginStateCompletedEventArgs e = new LoginStateCompletedEventArgs(new LoginStateResponse(this, _response, _contents), _contents);
-          args = e;
           LoginStateRequest.CompletedInvoke(_invoker, _loginStateCompleted, this, e);
           // Cleared so a second completion does not notify the subscribers again.
           _loginStateCompleted = null;
-          base.OnAsyncCompleted(this, _response, args);
+          base.OnAsyncCompleted(this, _response, e);
         }
       } else {
         base.OnAsyncCompleted(request, response, args);

@@ -32,16 +32,10 @@ namespace WebServiceClient.NicoVideo
 			{
 				return;
 			}
-			object syncTask;
-			Monitor.Enter(syncTask = AsyncWebRequest._syncTask);
-			try
+			lock (AsyncWebRequest._syncTask)
 			{
 				_contents = null;
 				base.Dispose();
-			}
-			finally
-			{
-				Monitor.Exit(syncTask);
 			}
 		}
 
@@ -117,9 +111,9 @@ namespace WebServiceClient.NicoVideo
 				this.GetPostKey();
 				this.PostChat();
 			}
-			catch (Exception exception1)
+			catch (Exception exception)
 			{
-				throw new PostCommentException(exception1);
+				throw new PostCommentException(exception);
 			}
 			if (_contents.Status != 0)
 			{
@@ -206,20 +200,13 @@ namespace WebServiceClient.NicoVideo
 		{
 			if (request == this)
 			{
-				object syncTask;
-				Monitor.Enter(syncTask = AsyncWebRequest._syncTask);
-				try
+				lock (AsyncWebRequest._syncTask)
 				{
 					base.CloseResponse();
 					PostCommentCompletedEventArgs e = new PostCommentCompletedEventArgs(new PostCommentResponse(this, _response, _contents), _contents);
-					args = e;
 					PostCommentRequest.CompletedInvoke(_invoker, this._postCommentCompleted, this, e);
 					this._postCommentCompleted = null;
-					base.OnAsyncCompleted(this, _response, args);
-				}
-				finally
-				{
-					Monitor.Exit(syncTask);
+					base.OnAsyncCompleted(this, _response, e);
 				}
 			}
 			else

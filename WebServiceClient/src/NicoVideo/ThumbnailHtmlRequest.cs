@@ -32,16 +32,10 @@ namespace WebServiceClient.NicoVideo
             {
                 return;
             }
-            object syncTask;
-            Monitor.Enter(syncTask = AsyncWebRequest._syncTask);
-            try
+            lock (AsyncWebRequest._syncTask)
             {
                 _contents = null;
                 base.Dispose();
-            }
-            finally
-            {
-                Monitor.Exit(syncTask);
             }
         }
 
@@ -110,9 +104,9 @@ namespace WebServiceClient.NicoVideo
                 }
                 RaiseExceptionIfCancelled();
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                throw new ThumbnailHtmlException(exception1);
+                throw new ThumbnailHtmlException(exception);
             }
         }
 
@@ -120,20 +114,13 @@ namespace WebServiceClient.NicoVideo
         {
             if (request == this)
             {
-                object syncTask;
-                Monitor.Enter(syncTask = AsyncWebRequest._syncTask);
-                try
+                lock (AsyncWebRequest._syncTask)
                 {
                     base.CloseResponse();
                     ThumbnailHtmlCompletedEventArgs e = new ThumbnailHtmlCompletedEventArgs(new ThumbnailHtmlResponse(this, _response, _contents), _contents);
-                    args = e;
                     ThumbnailHtmlRequest.CompletedInvoke(_invoker, this._thumbnailHtmlCompleted, this, e);
                     this._thumbnailHtmlCompleted = null;
-                    base.OnAsyncCompleted(this, _response, args);
-                }
-                finally
-                {
-                    Monitor.Exit(syncTask);
+                    base.OnAsyncCompleted(this, _response, e);
                 }
             }
             else

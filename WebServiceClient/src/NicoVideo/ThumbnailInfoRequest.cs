@@ -39,16 +39,10 @@ namespace WebServiceClient.NicoVideo
             {
                 return;
             }
-            object syncTask;
-            Monitor.Enter(syncTask = AsyncWebRequest._syncTask);
-            try
+            lock (AsyncWebRequest._syncTask)
             {
                 _contents = null;
                 base.Dispose();
-            }
-            finally
-            {
-                Monitor.Exit(syncTask);
             }
         }
 
@@ -72,7 +66,7 @@ namespace WebServiceClient.NicoVideo
         {
             get
             {
-                return 6;
+                return (int)NicoRequestType.ThumbnailInfo;
             }
         }
 
@@ -141,9 +135,9 @@ namespace WebServiceClient.NicoVideo
                 }
                 this.GetThumbnailInfo();
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                throw new ThumbnailInfoException(exception1);
+                throw new ThumbnailInfoException(exception);
             }
         }
 
@@ -202,22 +196,15 @@ namespace WebServiceClient.NicoVideo
         {
             if (request == this)
             {
-                object syncTask;
-                Monitor.Enter(syncTask = AsyncWebRequest._syncTask);
-                try
+                lock (AsyncWebRequest._syncTask)
                 {
                     base.CloseResponse();
                     ThumbnailInfoCompletedEventArgs e = new ThumbnailInfoCompletedEventArgs(new ThumbnailInfoResponse(this, _response, _contents), _contents);
-                    args = e;
                     ThumbnailInfoRequest.CompletedInvoke(_invoker, this._thumbnailInfoCompleted, this, e);
                     // Clearing the handlers after the call keeps a second completion from
                     // notifying subscribers again and drops references to them.
                     this._thumbnailInfoCompleted = null;
-                    base.OnAsyncCompleted(this, _response, args);
-                }
-                finally
-                {
-                    Monitor.Exit(syncTask);
+                    base.OnAsyncCompleted(this, _response, e);
                 }
             }
             else

@@ -127,7 +127,7 @@ namespace WebServiceClient.NicoVideo {
 
         #region PropertyOverride
         public override int TypeId {
-            get { return 15; }
+            get { return (int)NicoRequestType.VideoSearch; }
         }
         #endregion
 

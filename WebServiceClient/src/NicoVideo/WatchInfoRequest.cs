@@ -106,10 +106,9 @@ namespace WebServiceClient.NicoVideo
                 {
                     CloseResponse();
                     WatchInfoCompletedEventArgs e = new WatchInfoCompletedEventArgs(new WatchInfoResponse(this, _response, _contents), _contents);
-                    args = e;
                     CompletedInvoke(_invoker, _watchInfoCompleted, this, e);
                     _watchInfoCompleted = null;
-                    base.OnAsyncCompleted(this, _response, args);
+                    base.OnAsyncCompleted(this, _response, e);
                 }
             }
             else
