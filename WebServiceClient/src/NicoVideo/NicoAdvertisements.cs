@@ -48,8 +48,8 @@ namespace WebServiceClient.NicoVideo {
     /// Keyed by VideoId; adding a second entry with the same ID is handled by the ordered
     /// dictionary's own Add.
     /// </summary>
-    internal void Add(NicoAdvertisement advertisements) {
-      this._advertisements.Add(advertisements.VideoId, advertisements);
+    internal void Add(NicoAdvertisement advertisement) {
+      this._advertisements.Add(advertisement.VideoId, advertisement);
     }
     #endregion
     #region Public Method

@@ -57,7 +57,7 @@ namespace WebServiceClient.NicoVideo
 			this._comment = comment.Value ?? "";
 			// The Unix time is turned into local time here and converted back in GetXmlString, so
 			// the written date is the one that was read.
-			this._date = TimeHelper.UnixtimeToLocaltime((long)comment.Date);
+			this._date = TimeHelper.UnixtimeToLocaltime(comment.Date);
 		}
 		#endregion
 
@@ -157,7 +157,7 @@ namespace WebServiceClient.NicoVideo
 		#endregion
 	}
 
-	#region NicoButtonEntriry クラス
+	#region NicoButtonEntry クラス
 	/// <summary>
 	/// ニコニコ動画のコメントボタンクリック回数を扱います。
 	/// </summary>

@@ -58,7 +58,7 @@ namespace WebServiceClient.NicoVideo
 		Login = 0x0001,				//NicoSitePage::Login
 		LoginState = 0x0002,		//NicoSitePage::LoginState
 
-		//NicoVidoe::***
+		//NicoVideo::***
 		ThumbnailInfo = 0x0004,		//NicoVideos::getthumbinfo
 		ThumbnailHtml = 0x0008,		//NicoVideos::THUMB
 

@@ -74,8 +74,7 @@ namespace WebServiceClient.NicoVideo
         /// </summary>
         internal void Add(LocaleCode locale, string name, bool locked)
         {
-            NicoTagList list = this[locale];
-            list.Add(name, locked);
+            this[locale].Add(name, locked);
         }
 
         IEnumerator<KeyValuePair<LocaleCode, NicoTagList>> IEnumerable<KeyValuePair<LocaleCode, NicoTagList>>.GetEnumerator()

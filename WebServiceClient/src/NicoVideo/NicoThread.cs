@@ -591,31 +591,31 @@ namespace WebServiceClient.NicoVideo
 		{
 			try
 			{
-				int commentConunt = 0;
+				int commentCount = 0;
 				if (this._fork != null)
 				{
-					commentConunt += this._fork.Comments.Count + this._fork.Buttons.Count;
+					commentCount += this._fork.Comments.Count + this._fork.Buttons.Count;
 				}
 
 				if (this._comment != null)
 				{
-					commentConunt += this._comment.Comments.Count + this._comment.Buttons.Count;
+					commentCount += this._comment.Comments.Count + this._comment.Buttons.Count;
 				}
 
 				if (this._optional != null)
 				{
-					commentConunt += this._optional.Comments.Count + this._optional.Buttons.Count;
+					commentCount += this._optional.Comments.Count + this._optional.Buttons.Count;
 				}
 
 				if (this._nicos != null)
 				{
-					commentConunt += this._nicos.Comments.Count + this._nicos.Buttons.Count;
+					commentCount += this._nicos.Comments.Count + this._nicos.Buttons.Count;
 				}
 
 				// Reserves about 2,000 bytes per comment and button, rounded down to whole
 				// megabytes, plus 1. For example, 1,000 entries gives 2,000,000 / 1,048,576 = 1,
 				// plus 1, so 2 MB. If the reservation cannot be met, nothing is built.
-				using (new MemoryFailPoint(commentConunt * 2000 / (1024 * 1024) + 1))
+				using (new MemoryFailPoint(commentCount * 2000 / (1024 * 1024) + 1))
 				{
 					StringBuilder result = new StringBuilder();
 					result.Append(string.Format("{0}<packet>\n", hreader));

@@ -731,20 +731,19 @@ public static LocaleCode GetLocaleCode(string localeString) {
 /// ロケールCookieの値を取得します。
 /// </summary>
 public Cookie GetLocaleCookie() {
-  // The variable is named domain, but it holds the cookie value (a language code), not a domain.
-  string domain = "";
+  string value = "";
   switch (_localeCode) {
-    case LocaleCode.Japan:   domain = LocaleCookieJapan;   break;
-    case LocaleCode.Taiwan:  domain = LocaleCookieTaiwan;  break;
-    case LocaleCode.Spanien: domain = LocaleCookieSpanien; break;
-    case LocaleCode.Germany: domain = LocaleCookieGermany; break;
+    case LocaleCode.Japan:   value = LocaleCookieJapan;   break;
+    case LocaleCode.Taiwan:  value = LocaleCookieTaiwan;  break;
+    case LocaleCode.Spanien: value = LocaleCookieSpanien; break;
+    case LocaleCode.Germany: value = LocaleCookieGermany; break;
     // An undefined enum value gets the Japanese cookie value, which matches the Japan fallback in
     // GetLocaleDomain.
-    default : domain = LocaleCookieJapan; break;
+    default : value = LocaleCookieJapan; break;
   }
   // The cookie has the path "/" and the parent domain ".nicovideo.jp", so a single cookie covers
   // every locale subdomain.
-  return new Cookie(LocaleCookieName, domain, "/", "." + _domain);
+  return new Cookie(LocaleCookieName, value, "/", "." + _domain);
 }
 
 /// <summary>
