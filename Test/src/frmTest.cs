@@ -495,7 +495,7 @@ namespace Test
 			_nicoService.SetTaskWaitTime(NicoRequestType.VideoInfo, 3000);
 			_nicoService.SetRequestWaitTimeAll(250);
 			_nicoService.Interval = 100;
-			_nicoService.TaskException += new WebClientBase.AsyncWebExceptionDelegate(this._nico_TaskExecution);
+			_nicoService.TaskException += new WebClientBase.AsyncWebExceptionDelegate(this._nico_TaskException);
 			_nicoService.LoginStateCompleted += new NicoServiceClient.LoginStateCompletedDelegate(this._nico_LoginStateCompleted);
 			_nicoService.LoginCompleted += new NicoServiceClient.LoginCompletedDelegate(this._nico_LoginCompleted);
 			_nicoService.AllVideoInfoCompleted += new NicoServiceClient.AllVideoInfoCompletedDelegate(this._nico_AllVideoInfoCompleted);
@@ -861,7 +861,7 @@ namespace Test
 			}
 		}
 
-		private void _nico_TaskExecution(AsyncWebRequest sender, AsyncWebExceptionEventArgs args)
+		private void _nico_TaskException(AsyncWebRequest sender, AsyncWebExceptionEventArgs args)
 		{
 		}
 
@@ -1065,7 +1065,7 @@ namespace Test
 					thread.SaveThreadXml(NicoThreadType.All, path, new UTF8Encoding(false), first, last);
 					// This remembers the earliest comment date in the saved thread. The
 					// add-comments button then fetches comments older than that date. If the
-					// request fails, the date is reset to MinValue, and line 1028 then disables
+					// request fails, the date is reset to MinValue, and the end of this method then disables
 					// that button.
 					_oldComment = thread.GetFirstDate();
 

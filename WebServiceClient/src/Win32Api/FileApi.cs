@@ -68,7 +68,7 @@ namespace Win32Api
 		//-------------ファイルフラグとオプション-------------------------
 		FILE_FLAG_WRITE_THROUGH = 0x80000000,		//書き出しバッファを使用しない
 		FILE_FLAG_OVERLAPPED = 0x40000000,			//処理終了を待たずに制御アプリに戻る。ReadFile..など
-		FLAG_FLAG_NO_BUFFERING = 0x20000000,		//キャッシュを使わない
+		FILE_FLAG_NO_BUFFERING = 0x20000000,		//キャッシュを使わない
 		FILE_FLAG_RANDOM_ACCESS = 0x10000000,		//ランダムアクセス
 		FILE_FLAG_SEQUENTIAL_SCAN = 0x08000000,		//順次スキャン
 		FILE_FLAG_DELETE_ON_CLOSE = 0x04000000,		//ハンドルをクローズすると即時ファイル削除される。FILE_SHARE_DELETEを付ける必要性
