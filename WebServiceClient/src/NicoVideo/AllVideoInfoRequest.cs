@@ -526,10 +526,10 @@ namespace WebServiceClient.NicoVideo
 				lock (_syncTask) {
 					CloseResponse();
 					response = this._response;
-					args = new AllVideoInfoCompletedEventArgs(new AllVideoInfoResponse(this, response, this._contents), this._contents);
-					CompletedInvoke(_invoker, this._callback, this, (args as AllVideoInfoCompletedEventArgs));
+					AllVideoInfoCompletedEventArgs e = new AllVideoInfoCompletedEventArgs(new AllVideoInfoResponse(this, response, this._contents), this._contents);
+					CompletedInvoke(_invoker, this._callback, this, e);
 					this._callback = null;
-					base.OnAsyncCompleted(request, response, args);
+					base.OnAsyncCompleted(request, response, e);
 				}
 			}
 			else {

@@ -243,14 +243,14 @@ namespace WebServiceClient.NicoVideo
 
 					// The event args get a fresh response object built from the closed response
 					// and the parsed contents.
-					args = new GetAdvertisementCompletedEventArgs(new GetAdvertisementResponse(this, this._response, this._contents), this._contents);
+					GetAdvertisementCompletedEventArgs e = new GetAdvertisementCompletedEventArgs(new GetAdvertisementResponse(this, this._response, this._contents), this._contents);
 
-					CompletedInvoke(this._invoker, this.GetAdvertisementCompleted, this, (GetAdvertisementCompletedEventArgs)args);
+					CompletedInvoke(this._invoker, this.GetAdvertisementCompleted, this, e);
 					// Handlers are cleared after one call so a completed request never fires them
 					// again.
 					this.GetAdvertisementCompleted = null;
 
-					base.OnAsyncCompleted(this, this._response, args);
+					base.OnAsyncCompleted(this, this._response, e);
 				}
 			}
 			else

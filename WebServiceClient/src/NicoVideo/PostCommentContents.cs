@@ -88,7 +88,7 @@ namespace WebServiceClient.NicoVideo
 			{
 				// Comments are grouped in blocks of 100, so 250 comments gives block "2" and 99
 				// gives "0"; zero or a negative count also gives "0".
-				return ((this._comments > 0) ? (this._comments / 0x64) : 0).ToString();
+				return ((this._comments > 0) ? (this._comments / 100) : 0).ToString();
 			}
 		}
 

@@ -13,7 +13,7 @@ namespace WebServiceClient.NicoVideo
 	public class PostCommentException : AsyncWebException
 	{
 		public PostCommentException() :
-			base(@"コメントを投稿出来ませんでした。")
+			base(DefaultMessage)
 		{
 		}
 
@@ -23,7 +23,7 @@ namespace WebServiceClient.NicoVideo
 		}
 
 		public PostCommentException(Exception innerException) :
-			base(@"コメントを投稿出来ませんでした。", innerException)
+			base(DefaultMessage, innerException)
 		{
 		}
 

@@ -6,7 +6,6 @@ using System.Net;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Text;
-using System.Threading;
 using System.Web;
 
 namespace WebServiceClient.NicoVideo
@@ -127,10 +126,7 @@ namespace WebServiceClient.NicoVideo
 		/// </summary>
 		protected void GetThread()
 		{
-			GetCommentRequest request = OpenChildRequest(typeof(GetCommentRequest), new object[]
-			{
-				this
-			}) as GetCommentRequest;
+			GetCommentRequest request = OpenChildRequest(typeof(GetCommentRequest), this) as GetCommentRequest;
 			try
 			{
 				request.SetParam(_contents.VideoId, DateTime.MinValue, -1);
@@ -156,7 +152,7 @@ namespace WebServiceClient.NicoVideo
 			RaiseExceptionIfCancelled();
 			Dictionary<string, string> param = new Dictionary<string, string>();
 			param.Add("thread", _contents.ThreadId);
-			param.Add("block_no", _contents.BlockNo.ToString());
+			param.Add("block_no", _contents.BlockNo);
 			base.HttpGetResponse(_userInfo.Url.GetPostKey, _userInfo.Url.GetPostKeyReferer, HttpHelper.CreateUrlValues(param, Encoding.UTF8));
 			Dictionary<string, string> values = HttpHelper.ParseUrlValues(GetResponseText().ToString(), Encoding.UTF8);
 			string value;

@@ -164,10 +164,10 @@ namespace WebServiceClient.NicoVideo {
             if (request == this) {
                 lock (AsyncWebRequest._syncTask) {
                     CloseResponse();
-                    args = new TagSearchCompletedEventArgs(new TagSearchResponse(this, _response, _contents), _contents);
-                    CompletedInvoke(_invoker, TagSearchCompleted, this, args as TagSearchCompletedEventArgs);
+                    TagSearchCompletedEventArgs e = new TagSearchCompletedEventArgs(new TagSearchResponse(this, _response, _contents), _contents);
+                    CompletedInvoke(_invoker, TagSearchCompleted, this, e);
                     TagSearchCompleted = null;
-                    base.OnAsyncCompleted(this, _response, args);
+                    base.OnAsyncCompleted(this, _response, e);
                 }
             }
             else {

@@ -13,7 +13,7 @@ namespace WebServiceClient.NicoVideo
     {
         protected const string DefaultMessage = "サムネイル情報を取得できませんでした。";
 
-        public ThumbnailInfoException() : base("サムネイル情報を取得できませんでした。")
+        public ThumbnailInfoException() : base(DefaultMessage)
         {
         }
 
@@ -21,7 +21,7 @@ namespace WebServiceClient.NicoVideo
         {
         }
 
-        public ThumbnailInfoException(Exception innerException) : base("サムネイル情報を取得できませんでした。", innerException)
+        public ThumbnailInfoException(Exception innerException) : base(DefaultMessage, innerException)
         {
         }
 

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Net;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using System.Threading;
 using System.Web;
 using WebServiceClient;
 
@@ -147,10 +146,7 @@ namespace WebServiceClient.NicoVideo
         /// </summary>
         protected void GetWatchInfo()
         {
-            WatchInfoRequest watchInfoRequest = OpenChildRequest(typeof(WatchInfoRequest), new object[]
-            {
-                this
-            }) as WatchInfoRequest;
+            WatchInfoRequest watchInfoRequest = OpenChildRequest(typeof(WatchInfoRequest), this) as WatchInfoRequest;
             try
             {
                 watchInfoRequest.SetParam(_contents.VideoId);

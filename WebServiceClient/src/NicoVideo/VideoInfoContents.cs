@@ -60,82 +60,82 @@ namespace WebServiceClient.NicoVideo
 		/// 応答された生のデータ。
 		/// </summary>
 		public string RawData {
-			get { unchecked { return _rawData; } }
+			get { return _rawData; }
 		}
 		/// <summary>
 		/// NicoVideo に接続した日時。
 		/// </summary>
 		public DateTime AccessTime {
-			get { unchecked { return _accessTime; } }
+			get { return _accessTime; }
 		}
 		
 		/// <summary>
 		/// 動画情報の取得に失敗している場合はそのエラーコード、そうでない場合は "ok" を返します。
 		/// </summary>
 		public string ErrorCode {
-			get { unchecked { return _errorCode; } }
+			get { return _errorCode; }
 		}
 		
 		/// <summary>
 		/// コンテンツの種類が削除されている場合はその原因を、そうでない場合は NicoDeletedStatus.None を返します。
 		/// </summary>
 		public NicoDeletedStatus Deleted {
-			get { unchecked { return _deleted; } }
+			get { return _deleted; }
 		}
 		
 		/// <summary>
 		/// NicoVideo にログインしている場合は true、そうでなければ false を返します。
 		/// </summary>
 		public bool LoggedIn {
-			get { unchecked { return _loggedIn; } }
+			get { return _loggedIn; }
 		}
 		
 		/// <summary>
 		/// 投稿者の ID を返します。
 		/// </summary>
 		public string UserId {
-			get { unchecked { return _userId; } }
+			get { return _userId; }
 		}
 		
 		/// <summary>
 		/// 投稿者のニックネーム。
 		/// </summary>
 		public string Nickname {
-			get { unchecked { return _nickname; } }
+			get { return _nickname; }
 		}
 		
 		/// <summary>
 		/// 動画の ID を返します。
 		/// </summary>
 		public string VideoId {
-			get { unchecked { return _videoId; } }
+			get { return _videoId; }
 		}
 		
 		/// <summary>
 		/// コメントを投稿する際に必要な ID を返します。
 		/// </summary>
 		public string ThreadId {
-			get { unchecked { return _threadId; } }
+			get { return _threadId; }
 		}
 		
 		/// <summary>
 		/// OptionalThreadId を返します。
 		/// </summary>
 		public string OptionalId {
-			get { unchecked { return _optionalId; } }
+			get { return _optionalId; }
 		}
 		/// <summary>
 		/// Nicoscript ID を返します。
 		/// </summary>
 		public string NicoScriptId {
-			get { unchecked { return _nicosId; } }
+			get { return _nicosId; }
 		}
 		
 		/// <summary>
 		/// 動画の再生時間を返します。
 		/// </summary>
 		public TimeSpan Length {
-			get { unchecked { return _length; } }
+			get { return _length; }
 		}
 		/// <summary>
 		/// 動画の再生時間（単位：秒）を返します。
@@ -143,7 +143,7 @@ namespace WebServiceClient.NicoVideo
 		int IVideoInfoContents.Length {
 			// COM callers get whole seconds, with the fraction dropped. For example, 90.9 seconds
 			// reads as 90.
-			get { unchecked { return (int)_length.TotalSeconds; } }
+			get { return (int)_length.TotalSeconds; }
 		}
 		
 		/// <summary>
@@ -152,63 +152,63 @@ namespace WebServiceClient.NicoVideo
 		public bool IsEconomy {
 			// The check is case-sensitive and needs at least one character before the suffix. For
 			// example, "abclow" gives true, while "low" and "abcLOW" give false.
-			get { unchecked { return (_fileUrl.Length > 3 && _fileUrl.Substring(_fileUrl.Length-3) == "low"); } }
+			get { return (_fileUrl.Length > 3 && _fileUrl.Substring(_fileUrl.Length-3) == "low"); }
 		}
 		
 		/// <summary>
 		/// 動画がプレミアム会員向けならここに値が入ります。
 		/// </summary>
 		public bool IsPremium {
-			get { unchecked { return _isPremium; } }
+			get { return _isPremium; }
 		}
 		
 		/// <summary>
 		/// コミュニティ・チャンネル動画かどうかを表します。
 		/// </summary>
 		public bool IsCommunityVideo {
-			get { unchecked { return _isCommunityVideo; } }
+			get { return _isCommunityVideo; }
 		}
 		
 		/// <summary>
 		/// 動画ファイルの URL。
 		/// </summary>
 		public string FileUrl {
-			get { unchecked { return _fileUrl; } }
+			get { return _fileUrl; }
 		}
 		
 		/// <summary>
 		/// 動画を報告する際に使用する URL。
 		/// </summary>
 		public string ReportUrl {
-			get { unchecked { return _reportUrl; } }
+			get { return _reportUrl; }
 		}
 		
 		public string MessageServer {
-			get { unchecked { return _messageServer; } }
+			get { return _messageServer; }
 		}
 		
 		public NicoReplaces Replace {
-			get { unchecked { return _replace; } }
+			get { return _replace; }
 		}
 		
 		public string NgRv {
-			get { unchecked { return _NgRv; } }
+			get { return _NgRv; }
 		}
 		
 		public string hms {
-			get { unchecked { return _hms; } }
+			get { return _hms; }
 		}
 		
 		public string hmsp {
-			get { unchecked { return _hmsp; } }
+			get { return _hmsp; }
 		}
 		
 		public string hmst {
-			get { unchecked { return _hmst; } }
+			get { return _hmst; }
 		}
 		
 		public string hmstk {
-			get { unchecked { return _hmstk; } }
+			get { return _hmstk; }
 		}
 	#endregion
 	

@@ -330,12 +330,12 @@ namespace WebServiceClient.NicoVideo {
                     // This holds the same lock Dispose takes, so _contents cannot be cleared while
                     // the completed event is being built.
                     CloseResponse();
-                    args = new VideoSearchCompletedEventArgs(new VideoSearchResponse(this, this._response, _contents), _contents);
-                    CompletedInvoke(_invoker, VideoSearchCompleted, this, args as VideoSearchCompletedEventArgs);
+                    VideoSearchCompletedEventArgs e = new VideoSearchCompletedEventArgs(new VideoSearchResponse(this, this._response, _contents), _contents);
+                    CompletedInvoke(_invoker, VideoSearchCompleted, this, e);
                     // Handlers are cleared after the first call, so VideoSearchCompleted fires
                     // once and the request stops holding references to its subscribers.
                     VideoSearchCompleted = null;
-                    base.OnAsyncCompleted(this, _response, args);
+                    base.OnAsyncCompleted(this, _response, e);
                 }
             }
             else {

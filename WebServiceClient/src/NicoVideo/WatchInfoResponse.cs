@@ -8,7 +8,7 @@ using System.Runtime.Serialization;
 
 namespace WebServiceClient.NicoVideo
 {
-    #region NicoWatchInfoResponse
+    #region WatchInfoResponse
 
     /// <summary>
     /// Exposes a fetched watch-page response to COM callers. With ClassInterfaceType.None, COM sees
@@ -24,7 +24,7 @@ namespace WebServiceClient.NicoVideo
         {
         }
 
-        #region INicoWatchInfoResponse メンバ
+        #region IWatchInfoResponse メンバ
 
         ExceptionInfo IWatchInfoResponse.Error
         {
@@ -85,7 +85,7 @@ namespace WebServiceClient.NicoVideo
 
     #endregion
 
-    #region NicoWatchInfoCompletedEventArgs
+    #region WatchInfoCompletedEventArgs
 
     [ClassInterface(ClassInterfaceType.None), ComVisible(true), ComDefaultInterface(typeof(IWatchInfoCompletedEventArgs))]
     public class WatchInfoCompletedEventArgs : AsyncHttpEventArgs<WatchInfoResponse, WatchInfoContents>, IWatchInfoCompletedEventArgs
@@ -97,7 +97,7 @@ namespace WebServiceClient.NicoVideo
         /// </summary>
         public WatchInfoCompletedEventArgs(WatchInfoResponse response, WatchInfoContents contents) : base(response, contents) { }
 
-        #region INicoWatchInfoCompletedEventArgs メンバ
+        #region IWatchInfoCompletedEventArgs メンバ
 
         public virtual bool LoggedIn
         {
@@ -110,7 +110,7 @@ namespace WebServiceClient.NicoVideo
 
     #endregion
 
-    #region NicoWatchInfoException
+    #region WatchInfoException
 
     [Serializable()]
     [ComVisible(false)]
