@@ -9,7 +9,7 @@ using Xunit;
 namespace WebServiceClient.Tests
 {
 	/// <summary>
-	/// Video download and comments (P4, P6, P7) through NicoServiceClient against the site's
+	/// Video download, comments and cancel through NicoServiceClient against the site's
 	/// stand-in. The class shares one client logged in as a data.json user.
 	/// </summary>
 	public class DownloadTests : IClassFixture<VideoInfoClient>, IDisposable
@@ -68,7 +68,7 @@ namespace WebServiceClient.Tests
 			});
 		}
 
-		// P4: the file is named from the format with the title, the id and the extension the format
+		// The file is named from the format with the title, the id and the extension the format
 		// analyzer found, its bytes are the site's, and progress ends at the size.
 		[Fact]
 		public void DownloadVideoAsync_WritesFileNamedFromFormat()
@@ -93,7 +93,7 @@ namespace WebServiceClient.Tests
 			Assert.Equal(new[] { c.FullPath }, Directory.GetFiles(_folder));
 		}
 
-		// P4 asks before overwriting: a Begin handler that cancels leaves the existing file as it
+		// A download asks before overwriting: a Begin handler that cancels leaves the existing file as it
 		// was, and the request ends cancelled without an error report.
 		[Fact]
 		public void DownloadVideoAsync_CancelInBegin_WritesNothing()
@@ -111,7 +111,7 @@ namespace WebServiceClient.Tests
 			Assert.False(File.Exists(e.Contents.TempPath));
 		}
 
-		// P7 and resume: cancelled in the middle, the part stays in the temporary file and no
+		// Cancel and resume: cancelled in the middle, the part stays in the temporary file and no
 		// video file is made; the next download asks the site for the rest (Range).
 		[Fact]
 		public void DownloadVideoAsync_CancelInMiddle_ThenResumes()
@@ -157,7 +157,7 @@ namespace WebServiceClient.Tests
 			Assert.Empty(Directory.GetFiles(_folder));
 		}
 
-		// L9: getflv's key=value reply; a living video is marked Living.
+		// Video info: getflv's key=value reply; a living video is marked Living.
 		[Fact]
 		public void VideoInfoAsync_ReadsGetflv()
 		{
@@ -176,7 +176,7 @@ namespace WebServiceClient.Tests
 			Assert.True(c.IsEconomy);
 		}
 
-		// P4 then P6: the newest N comments, then those older than the earliest of them (with the
+		// Comments, then older comments: the newest N comments, then those older than the earliest of them (with the
 		// waybackkey), merged into one thread as Test.exe saves it.
 		[Fact]
 		public void GetCommentAsync_NewestThenOlder_Merge()

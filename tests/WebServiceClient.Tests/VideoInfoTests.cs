@@ -74,7 +74,7 @@ namespace WebServiceClient.Tests
             return e.Contents;
         }
 
-        // P5 / L14: a living video runs VideoInfo, WatchInfo, ads, sponsors and getthumbinfo.
+        // All video info: a living video runs VideoInfo, WatchInfo, ads, sponsors and getthumbinfo.
         [Fact]
         public void AllVideoInfo_LivingVideo()
         {
